@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DFdestroy : MonoBehaviour 
+{
+	public void DoDestroy()
+	{
+		GameObject.Destroy(gameObject);
+	}
+}
