@@ -99,7 +99,7 @@ public class AdManager : MonoBehaviour
         return c.Count() > 0;
     }
 
-    public void ServerSettingsLoadedEventHandler(BaseServerSettings sender)
+    public void ServerSettingsLoadedEventHandler(object sender)
     {
         foreach(var n in _adNetworks) {
             n.UpdateFromSettings();

@@ -61,7 +61,7 @@ public class LoseScreen : MonoBehaviour
         PlayerPrefs.Save();
 
         // Only levels without a highscore type stop the current game here.
-        if (Levels.Current.HighScoreType == HighscoreType.none)
+        if (Levels.Current.HighScoreType == HighScoreType.none)
         {
             //show campaign lose screen
             Profiles.Current.StopCurrentGameAndSave();

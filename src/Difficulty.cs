@@ -1,0 +1,1 @@
+public enum Difficulty { Easiest, Easy, Medium, Hard }

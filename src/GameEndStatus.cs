@@ -1,0 +1,1 @@
+public enum GameEndStatus { Win, Lost, Quit }

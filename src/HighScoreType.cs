@@ -1,0 +1,1 @@
+public enum HighScoreType { none, Campaign, Challenge }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Skill-shot popups for 2, 3 and more kills by one missile.
+/// </summary>
+public enum PopupTitleType { DoubleKill, TripleKill, MultiKill }

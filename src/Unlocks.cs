@@ -1,0 +1,1 @@
+public enum Unlocks { Challenge, Hard, Insane }
