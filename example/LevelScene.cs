@@ -356,7 +356,7 @@ public static class LevelScene {
 		GameObject boss = BossPrefab(basic, fast).gameObject;
 		GameObject strafer = BossStrafePrefab().gameObject;
 		GameObject cockpit = CockpitPrefab(basic).gameObject;
-		GameObject crate = Crate().gameObject;
+		GameObject crate = Crate().RootObject;
 
 		GameObject mini = Host.Prefab("Mini Missile");
 		MiniMissile miniMissile = mini.AddComponent<MiniMissile>();
@@ -615,6 +615,7 @@ public static class LevelScene {
 	private static DimBack Dim(GameObject root, GameplayGUI gui) {
 		dfSprite sprite = Control<dfSprite>(root.transform, "Dim", 0, 0, 1024, 768);
 		sprite.IsInteractive = false;
+		sprite.Hide();
 		DimBack dim = sprite.gameObject.AddComponent<DimBack>();
 		dim.FadeIn = Tween(sprite.gameObject.AddComponent<dfTweenFloat>(), sprite, "Opacity", 1f, 0f, 0.5f);
 		dim.FadeOut = Tween(sprite.gameObject.AddComponent<dfTweenFloat>(), sprite, "Opacity", 0f, 1f, 0.5f);

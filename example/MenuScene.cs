@@ -11,13 +11,17 @@ public static class MenuScene {
 	public static void Build() {
 		Camera main = BuildCameras();
 
+		// The back button's TweenHandler gathers its tweens in Start, which MenuSystem's Start plays:
+		// Start runs in object order, so the button's object is made before the GUI root.
+		dfLabel back = BuildBackButton();
+
 		GameObject guiRoot = new GameObject("GUI Root");
 		dfGUIManager manager = guiRoot.AddComponent<dfGUIManager>();
 		manager.FixedWidth = 1024;
 		manager.FixedHeight = 768;
 		manager.RenderCamera = main;
 
-		// The dimmer goes first: MenuSystem's Awake finds it and clones the back dim from it.
+		// MenuSystem's Awake finds the dimmer among its children and clones the back dim from it.
 		DimBack dim = BuildDimBack(guiRoot);
 
 		// Pages: the main page is the root, the others have it as their parent.
@@ -26,10 +30,8 @@ public static class MenuScene {
 		dfPanel highscoresPage = Page(guiRoot, "Highscores Page", mainPage);
 		dfPanel profilesPage = Page(guiRoot, "Profiles Page", mainPage);
 
-		// The back button's TweenHandler gathers its tweens in Start, so it is made before MenuSystem,
-		// whose Start plays them.
-		dfLabel back = BuildBackButton(guiRoot);
-		dfPanel popup = BuildPopup(guiRoot);
+		back.transform.parent = guiRoot.transform;
+		BuildPopup(guiRoot);
 
 		MenuSystem menu = guiRoot.AddComponent<MenuSystem>();
 		menu.mainMenu = mainPage;
@@ -137,8 +139,12 @@ public static class MenuScene {
 	/// <summary>
 	/// Slides in on child pages and out (then hides) on root pages, through its TweenHandler.
 	/// </summary>
-	private static dfLabel BuildBackButton(GameObject guiRoot) {
-		dfLabel back = Label(guiRoot, "Back", "Back", 20, 680, 160, 60);
+	private static dfLabel BuildBackButton() {
+		dfLabel back = new GameObject("Back").AddComponent<dfLabel>();
+		back.Text = "Back";
+		back.RelativePosition = new Vector3(20, 680, 0);
+		back.Width = 160;
+		back.Height = 60;
 		back.Hide();
 		MoveTween(back, "MoveIn", new Vector3(-200, 680, 0), new Vector3(20, 680, 0));
 		dfTweenVector3 moveOut = MoveTween(back, "MoveOut", new Vector3(20, 680, 0), new Vector3(-200, 680, 0));
@@ -158,19 +164,20 @@ public static class MenuScene {
 		return tween;
 	}
 
-	private static dfPanel BuildPopup(GameObject guiRoot) {
+	private static void BuildPopup(GameObject guiRoot) {
 		dfPanel panel = Control<dfPanel>(guiRoot, "Popup", 212, 234, 600, 300);
+		panel.Hide();
 		PopupBox box = panel.gameObject.AddComponent<PopupBox>();
 		box.Title = Label(panel, "Popup Title", "", 20, 20, 560, 50);
 		box.Text = Label(panel, "Popup Text", "", 20, 80, 560, 120);
 		Bind(Label(panel, "OK", "OK", 60, 220, 200, 60), "Click", box, "ClickOK");
 		Bind(Label(panel, "Cancel", "Cancel", 340, 220, 200, 60), "Click", box, "ClickCancel");
-		return panel;
 	}
 
 	/// <summary>
 	/// The main page's items, each bound to its handler; the challenge item holds its active and
-	/// locked versions, and the debug-build items are tagged DebugElement.
+	/// locked versions, and the debug-build items are tagged DebugElement. Continue and Challenge
+	/// start hidden; MenuSystem shows them for a profile in play.
 	/// </summary>
 	private static void BuildMainPage(MenuSystem menu, dfPanel page) {
 		menu.miNewGame = Label(page, "New Game", "New Game", 362, 220, 300, 60);
@@ -180,11 +187,13 @@ public static class MenuScene {
 		MenuItemLevel continueLevel = continueItem.gameObject.AddComponent<MenuItemLevel>();
 		continueLevel.ContinueLevel = true;
 		Bind(continueItem, "Click", continueLevel, "Startlevel");
+		continueItem.Hide();
 		menu.miContinue = continueItem;
 
 		Bind(Label(page, "Levels", "Levels", 362, 360, 300, 60), "Click", menu, "ShowLevelMenu");
 
 		dfPanel challenge = Control<dfPanel>(page, "Challenge Item", 362, 430, 300, 60);
+		challenge.Hide();
 		menu.miChallenge = challenge;
 		menu.miChallengeActive = Label(challenge, "Challenge", "Challenge", 0, 0, 300, 60);
 		Bind(menu.miChallengeActive, "Click", menu, "StartChallenge");
@@ -207,15 +216,15 @@ public static class MenuScene {
 	}
 
 	/// <summary>
-	/// The current profile's name, money and stars, top right; a click opens the profile list.
+	/// The current profile's name, money and stars, top right.
 	/// </summary>
 	private static void BuildProfilePanel(MenuSystem menu, GameObject guiRoot) {
 		dfPanel panel = Control<dfPanel>(guiRoot, "Profile Panel", 704, 20, 300, 130);
+		panel.Hide();
 		menu.ProfilePanel = panel;
 		menu.ProfileTitle = Label(panel, "Profile Name", "", 10, 10, 280, 40);
 		menu.ProfileMoney = Label(panel, "Profile Money", "", 10, 50, 280, 35);
 		menu.ProfileStars = Label(panel, "Profile Stars", "", 10, 85, 280, 35);
-		Bind(panel, "Click", menu, "ShowProfiles");
 	}
 
 	/// <summary>
@@ -231,7 +240,7 @@ public static class MenuScene {
 		rowLabel.Width = 700;
 		rowLabel.Height = 100;
 		MenuItemProfile item = row.AddComponent<MenuItemProfile>();
-		item.Title = Label(rowLabel, "Profile Title", "", 20, 10, 660, 40);
+		item.Title = rowLabel;
 		item.Stars = Label(rowLabel, "Profile Stars", "", 20, 55, 400, 35);
 		item.Money = Label(rowLabel, "Profile Money", "", 440, 55, 240, 35);
 		LabelClickable clickable = row.AddComponent<LabelClickable>();
@@ -278,7 +287,6 @@ public static class MenuScene {
 
 	private static void BuildHighscoresPage(dfPanel page) {
 		Label(page, "Highscores Title", "Highscores", 312, 30, 400, 60);
-		// TODO: the highscores page script
 	}
 
 	/// <summary>
@@ -309,6 +317,9 @@ public static class MenuScene {
 	private static dfPanel Page(GameObject guiRoot, string name, dfControl parentMenu) {
 		dfPanel page = Control<dfPanel>(guiRoot, name, 0, 0, 1024, 768);
 		page.gameObject.AddComponent<MenuScreen>().parentMenu = parentMenu;
+		if (parentMenu != null) {
+			page.Hide();
+		}
 		return page;
 	}
 

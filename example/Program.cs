@@ -12,6 +12,7 @@ public static class Program {
 	public static int Main(string[] args) {
 		Scenes.Register();
 		Host.LoadScene("StartMenu");
+		Host.Step();
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null) {
 			line = line.Trim();
@@ -115,17 +116,18 @@ public static class Program {
 	}
 
 	private static Vector2 ScreenPoint(string[] words) {
-		string[] parts = string.Join(" ", words, 1, words.Length - 1).Split(' ');
+		string rest = string.Join(" ", words, 1, words.Length - 1);
+		string[] parts = rest.Split(' ');
 		float x;
 		if (float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)) {
 			return new Vector2(x, Number(parts[1]));
 		}
 		foreach (GameObject go in Host.SceneObjects) {
-			if (go.name == parts[0] && go.activeInHierarchy) {
+			if (go.name == rest && go.activeInHierarchy) {
 				return Camera.main.WorldToScreenPoint(go.transform.position);
 			}
 		}
-		throw new ArgumentException("no object named " + parts[0]);
+		throw new ArgumentException("no object named " + rest);
 	}
 
 	private static float Number(string text) {

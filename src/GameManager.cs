@@ -35,7 +35,11 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 
-	public static bool DebugMode { get { return Debug.isDebugBuild; } }
+	/// <summary>
+	/// The developers' switch for playing a level scene on its own with LevelManager's debug level;
+	/// off in a player, debug builds included.
+	/// </summary>
+	public static bool DebugMode { get { return false; } }
 
 	public static bool Explosions { get { return true; } }
 

@@ -104,10 +104,12 @@ public class dfGUIManager : MonoBehaviour {
 	/// Returns whether a control took the click. A name such as "Row_2/Title" names a control
 	/// through its parents (see NameMatches).
 	/// </summary>
+	// A name no control has is matched against the labels' text, as a player reads the screen.
 	public static bool ClickControl(string name) {
+		bool byText = FindControl(name) == null;
 		foreach (dfGUIManager manager in Managers()) {
 			foreach (dfControl control in manager.FrontToBack(true)) {
-				if (!NameMatches(control, name)) {
+				if (byText ? !(control is dfLabel && ((dfLabel)control).Text == name) : !NameMatches(control, name)) {
 					continue;
 				}
 				if (!control.IsInteractive) {

@@ -1,6 +1,8 @@
 // Stand-in for the game's server (settings and highscores), written for this project; HTTP on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -14,7 +16,7 @@ using System.Threading;
 public class GameServer {
 	private readonly int _port;
 	private readonly string _secret;
-	private readonly List<KeyValuePair<string, string>> _settings = new List<KeyValuePair<string, string>>();
+	private readonly List<string> _settingLines = new List<string>();
 	private readonly object _lock = new object();
 	private readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
 	private readonly Dictionary<string, List<Entry>> _scores = new Dictionary<string, List<Entry>>();
@@ -35,13 +37,11 @@ public class GameServer {
 			if (pair.Key == string.Empty || pair.Key.IndexOfAny(new[] { '=', '\n', '\r' }) >= 0 || value.IndexOfAny(new[] { '\n', '\r' }) >= 0) {
 				throw new ArgumentException("bad setting: " + pair.Key, "settings");
 			}
-			_settings.Add(new KeyValuePair<string, string>(pair.Key, value));
+			_settingLines.Add(pair.Key + "=" + value);
 		}
 	}
 
-	public int Port {
-		get { return _port; }
-	}
+	public int Port => _port;
 
 	public static int FreePort() {
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -125,31 +125,19 @@ public class GameServer {
 	/// The signature line (MD5 of the KEY=VALUE lines joined with nothing, then the secret), then the lines.
 	/// </summary>
 	string Settings() {
-		List<string> lines = new List<string>();
-		foreach (KeyValuePair<string, string> pair in _settings) {
-			lines.Add(pair.Key + "=" + pair.Value);
-		}
-		byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(string.Join(string.Empty, lines) + _secret));
-		lines.Insert(0, Convert.ToHexString(hash).ToLowerInvariant());
-		return string.Join("\n", lines);
+		byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(string.Join(string.Empty, _settingLines) + _secret));
+		return string.Join("\n", new[] { Convert.ToHexString(hash).ToLowerInvariant() }.Concat(_settingLines));
 	}
 
 	string Highscores(Dictionary<string, string> query) {
 		switch (Get(query, "action")) {
-		case "ping":
-			return "OK";
-		case "register":
-			return Register(query);
-		case "submit":
-			return Submit(query);
-		case "list":
-			return List(query);
-		case "log":
-			return Log(query);
-		case null:
-			return "ERROR missing action";
-		default:
-			return "ERROR unknown action";
+		case "ping": return "OK";
+		case "register": return Register(query);
+		case "submit": return Submit(query);
+		case "list": return List(query);
+		case "log": return Log(query);
+		case null: return "ERROR missing action";
+		default: return "ERROR unknown action";
 		}
 	}
 
@@ -234,37 +222,18 @@ public class GameServer {
 	/// would break a row (a '|' or a control character) are refused too.
 	/// </summary>
 	bool NameFree(string name, Player self) {
-		if (name.Trim() == string.Empty || name.IndexOf('|') >= 0) {
-			return false;
-		}
-		foreach (char c in name) {
-			if (char.IsControl(c)) {
-				return false;
-			}
-		}
-		foreach (Player other in _players.Values) {
-			if (other != self && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)) {
-				return false;
-			}
-		}
-		return true;
+		return name.Trim() != string.Empty && name.IndexOf('|') < 0 && !name.Any(char.IsControl)
+			&& !_players.Values.Any(other => other != self && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase));
 	}
 
 	List<Entry> Entries(string type) {
 		List<Entry> entries;
-		if (!_scores.TryGetValue(type, out entries)) {
-			entries = new List<Entry>();
-			_scores[type] = entries;
-		}
-		return entries;
+		return _scores.TryGetValue(type, out entries) ? entries : (_scores[type] = new List<Entry>());
 	}
 
 	static Dictionary<string, string> ParseQuery(string text) {
 		Dictionary<string, string> query = new Dictionary<string, string>();
-		foreach (string part in text.Split('&')) {
-			if (part == string.Empty) {
-				continue;
-			}
+		foreach (string part in text.Split('&', StringSplitOptions.RemoveEmptyEntries)) {
 			int eq = part.IndexOf('=');
 			string key = eq < 0 ? part : part.Substring(0, eq);
 			string value = eq < 0 ? string.Empty : part.Substring(eq + 1);
@@ -279,33 +248,20 @@ public class GameServer {
 	}
 
 	static bool Number(Dictionary<string, string> query, string key, out int value) {
-		value = 0;
-		string text = Get(query, key);
-		return text != null && int.TryParse(text, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out value);
+		return int.TryParse(Get(query, key), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out value);
 	}
 
 	static bool IsWord(string text) {
-		if (string.IsNullOrEmpty(text)) {
-			return false;
-		}
-		foreach (char c in text) {
-			if (!char.IsLetterOrDigit(c) && c != '_') {
-				return false;
-			}
-		}
-		return true;
+		return !string.IsNullOrEmpty(text) && text.All(c => char.IsLetterOrDigit(c) || c == '_');
 	}
 
 	class Player {
-		public string Id;
-		public string Key;
-		public string Name;
+		public string Id, Key, Name;
 	}
 
 	class Entry {
 		public Player Player;
-		public int Score;
-		public int Stars;
+		public int Score, Stars;
 		public long Sequence;
 	}
 }
