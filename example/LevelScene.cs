@@ -19,6 +19,18 @@ public static class LevelScene {
 	private static GameObject _bigExplosion;
 	private static GameObject _smoke;
 
+	private static bool _endless;
+
+	// The "Endless" scene: the same scene holding the challenge level instead of the campaign ones.
+	public static void BuildEndless() {
+		_endless = true;
+		try {
+			Build();
+		} finally {
+			_endless = false;
+		}
+	}
+
 	public static void Build() {
 		Camera();
 		_explosion = Effect("Explosion");
@@ -253,7 +265,7 @@ public static class LevelScene {
 		boss.Thruster = Child(boss.gameObject, "Thruster", Vector3.zero);
 		boss.MoveSpeed = 12f;
 		boss.StrafePause = 3f;
-		boss.Damage = 6f;
+		boss.Damage = 25f;
 		boss.explosion = _bigExplosion;
 		boss.explosionSmall = _smallExplosion;
 		return boss;
@@ -376,6 +388,18 @@ public static class LevelScene {
 		manager.Soundtrack = Host.Prefab("Soundtrack").AddComponent<AudioSource>();
 		manager.BarrageBalloon = Balloon();
 		manager.MoneyObjectPrefab = MoneyBlimp(bossBlimp);
+
+		if (_endless) {
+			// The challenge: one long level of ever harder stages, played until it is lost.
+			GameObject[] extras = { fast, homing, blimp, plane, mega, mini };
+			StageSpec[] stages = new StageSpec[60];
+			for (int i = 0; i < stages.Length; i++) {
+				stages[i] = Stage("Stage " + (i + 1), null, Wave(basic, 4 + i, 1f, Mathf.Max(0.4f, 2.5f - i * 0.1f)),
+					Wave(extras[i % extras.Length], 1 + i / 6, 2f, 2f));
+			}
+			manager.levelInstances = new[] { Instance(managerObject, 0, stages, null) };
+			return;
+		}
 
 		manager.levelInstances = new[] {
 			Instance(managerObject, 0, new[] {
@@ -505,13 +529,17 @@ public static class LevelScene {
 
 	// The money blimp: a slow blimp that pays on its death through MoneyKill, with its tutorial talk.
 	private static GameObject MoneyBlimp(BasicBlimp template) {
+		// The root flies the path and the blimp floats about it, so the blimp sits on a child of the root.
+		GameObject root = Host.Prefab("Money Blimp");
 		BasicBlimp blimp = Blimp<BasicBlimp>("Money Blimp", 3f, 4f, 500);
+		blimp.transform.parent = root.transform;
+		blimp.RootObject = root;
 		GameObject tutorial = Child(blimp.gameObject, "Money Tutorial", Vector3.zero);
 		AddTalk(tutorial, Talks(("Officer", "A money blimp! Shoot it down for extra cash.")));
 		MoneyKill kill = Child(blimp.gameObject, "Money", Vector3.zero).AddComponent<MoneyKill>();
 		kill.Money = 500;
 		kill.Tutorial = tutorial;
-		return blimp.gameObject;
+		return root;
 	}
 
 	// ---- GUI ----
@@ -531,13 +559,21 @@ public static class LevelScene {
 		gui.GamePanel = game;
 		gui.Points = Label(game.transform, "Points", "0", 850, 10, 160, 30);
 		gui.Nukes = Label(game.transform, "Nukes", "", 850, 40, 160, 30);
-		gui.Money = Label(game.transform, "Money", "$ 0", 850, 70, 160, 30);
+		// The money label is shown in the shop and on the win screen too, so it is not under the game panel.
+		gui.Money = Label(root.transform, "Money", "$ 0", 850, 70, 160, 30);
 		dfTweenFloat moneyFade = gui.Money.gameObject.AddComponent<dfTweenFloat>();
 		Tween(moneyFade, gui.Money, "Opacity", 1f, 0f, 2f);
+		Bind(moneyFade, "TweenCompleted", gui.Money, "Hide");
+		// The titles fade out on their own once shown: the city and level titles before the first
+		// stage title, a stage title as its stage starts.
 		gui.CityTitle = Label(game.transform, "City Title", "", 312, 250, 400, 50);
+		FadeOut(gui.CityTitle.gameObject.AddComponent<dfTweenFloat>(), gui.CityTitle, 3f, 1f);
 		gui.LevelTitle = Label(game.transform, "Level Title", "", 312, 310, 400, 50);
+		FadeOut(gui.LevelTitle.gameObject.AddComponent<dfTweenFloat>(), gui.LevelTitle, 3f, 1f);
 		gui.StageTitle = Label(game.transform, "Stage Title", "", 412, 370, 200, 40);
+		gui.StageTitle.Hide();
 		dfTweenFloat stageFade = gui.StageTitle.gameObject.AddComponent<dfTweenFloat>();
+		FadeOut(stageFade, gui.StageTitle, 1.25f, 0.5f);
 		gui.BuffAnnounce = Label(game.transform, "Buff Announce", "", 312, 200, 400, 40);
 		gui.BuffAnnounceTitle = Label(gui.BuffAnnounce.transform, "Buff Title", "", 0, 0, 400, 40);
 		gui.NoticeTitle = Label(game.transform, "Notice", "", 312, 120, 400, 30);
@@ -598,9 +634,14 @@ public static class LevelScene {
 		gui.BarCounter = counter;
 		gui.PopupPoints = PopupLabel("Popup Points", 1f);
 		gui.PopupPointsBig = PopupLabel("Popup Points Big", 1.5f);
+		// A money popup is a copy that fades out from when it is shown, then destroys itself.
 		GameObject money = Host.Prefab("Popup Money");
-		Label(money, "", 120, 30);
-		money.AddComponent<DFdestroy>();
+		dfLabel moneyLabel = Label(money, "", 120, 30);
+		moneyLabel.Hide();
+		dfTweenFloat moneyPopupFade = Tween(money.AddComponent<dfTweenFloat>(), moneyLabel, "Opacity", 1f, 0f, 1f);
+		moneyPopupFade.StartDelay = 0.5f;
+		Bind(moneyLabel, "IsVisibleChanged", moneyPopupFade, "Play");
+		Bind(moneyPopupFade, "TweenCompleted", money.AddComponent<DFdestroy>(), "DoDestroy");
 		gui.PopupMoney = money;
 		gui.PopupPointSprites = new[] { PointsSprite("Points 100", 100), PointsSprite("Points 250", 250), PointsSprite("Points 500", 500) };
 		gui.PopupMoneySprites = new[] { PointsSprite("Money 10", 10), PointsSprite("Money 25", 25) };
@@ -634,6 +675,13 @@ public static class LevelScene {
 		tween.EndValue = to;
 		tween.Length = length;
 		return tween;
+	}
+
+	// Plays when the label is shown and hides it at the end.
+	private static void FadeOut(dfTweenFloat tween, dfLabel label, float delay, float length) {
+		Tween(tween, label, "Opacity", 1f, 0f, length).StartDelay = delay;
+		Bind(label, "IsVisibleChanged", tween, "Play");
+		Bind(tween, "TweenCompleted", label, "Hide");
 	}
 
 	private static void WinPanel(Transform root, GameplayGUI gui) {
@@ -674,7 +722,7 @@ public static class LevelScene {
 		TextboxName check = box.gameObject.AddComponent<TextboxName>();
 		check.Hint = Label(box.transform, "Name Hint", "", 0, 40, 400, 20);
 		check.MinLength = 3;
-		check.MaxLength = 16;
+		check.MaxLength = 10;
 		Bind(box, "Click", check, "OnClick");
 		Bind(box, "TextChanged", check, "OnTextChanged");
 		return box;
@@ -684,7 +732,12 @@ public static class LevelScene {
 		GameObject row = Host.Prefab("Highscore Row");
 		dfPanel panel = row.AddComponent<dfPanel>();
 		panel.Height = 30;
-		row.AddComponent<HighscoreItem>();
+		HighscoreItem item = row.AddComponent<HighscoreItem>();
+		item.Rank = Label(row.transform, "Rank", "", 0, 0, 60, 30);
+		item.Score = Label(row.transform, "Score", "", 60, 0, 140, 30);
+		item.Name = Label(row.transform, "Player", "", 200, 0, 160, 30);
+		item.Stars = Label(row.transform, "Stars", "", 360, 0, 80, 30);
+		item.Marker = Label(row.transform, "Marker", "You", 440, 0, 60, 30);
 		return row;
 	}
 
@@ -722,6 +775,14 @@ public static class LevelScene {
 		gui.UpgradeLevelTitle = Label(panel.transform, "Shop Level", "", 312, 20, 400, 40);
 		shop.UpgradeList = Control<dfScrollPanel>(panel.transform, "Upgrades", 112, 80, 800, 600);
 		Button(panel.transform, "Continue", "Continue", 800, 700, 200, 50, shop, "ClickPlay");
+
+		// The store product (no ads); its price tag is the buy button and keeps this text until the
+		// store reports a price.
+		dfPanel iap = Control<dfPanel>(panel.transform, "Remove Ads", 112, 700, 400, 50);
+		Label(iap.transform, "Remove Ads Title", "Remove Ads", 0, 0, 200, 50);
+		UpgradeIAPItem iapItem = iap.gameObject.AddComponent<UpgradeIAPItem>();
+		iapItem.AppID = "removeads";
+		iapItem.PriceTag = Button(iap.transform, "Remove Ads Price", "Buy", 200, 0, 200, 50, iapItem, "DoBuy");
 
 		// A shop row; its buy button is bound to the row's own UpgradeItem, which a copy keeps.
 		GameObject row = Host.Prefab("Upgrade");

@@ -285,8 +285,24 @@ public static class MenuScene {
 		screen.ContinueItem = menu.miContinue.GetComponent<MenuItemLevel>();
 	}
 
+	/// <summary>
+	/// The campaign's top rows, made from a row prefab each time the page opens, or the error text.
+	/// </summary>
 	private static void BuildHighscoresPage(dfPanel page) {
 		Label(page, "Highscores Title", "Highscores", 312, 30, 400, 60);
+		HighscoresScreen screen = page.gameObject.AddComponent<HighscoresScreen>();
+		screen.HighscoresList = Control<dfScrollPanel>(page, "Highscore List", 212, 100, 600, 560);
+		screen.Message = Label(page, "Highscore Message", "", 212, 100, 600, 40);
+
+		GameObject row = Host.Prefab("Highscore Row");
+		dfPanel rowPanel = row.AddComponent<dfPanel>();
+		rowPanel.Height = 40;
+		HighscoreItem item = row.AddComponent<HighscoreItem>();
+		item.Rank = Label(row, "Rank", "", 0, 0, 80, 40);
+		item.Score = Label(row, "Score", "", 80, 0, 180, 40);
+		item.Name = Label(row, "Player", "", 260, 0, 200, 40);
+		item.Stars = Label(row, "Stars", "", 460, 0, 140, 40);
+		screen.HighscoreItem = row;
 	}
 
 	/// <summary>

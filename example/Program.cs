@@ -103,9 +103,17 @@ public static class Program {
 			if (!go.activeInHierarchy) {
 				continue;
 			}
+			// A barrage balloon is hit by enemy missiles; it has no health.
+			if (go.GetComponent<BarrageBalloon>() != null) {
+				Vector3 b = Camera.main.WorldToScreenPoint(go.transform.position);
+				lines.Add(string.Format(CultureInfo.InvariantCulture, "{0} at {1:0} {2:0}", go.name, b.x, b.y));
+				continue;
+			}
 			TargetObject target = go.GetComponent<TargetObject>();
 			Targetable building = go.GetComponent<Targetable>();
-			if ((target == null || target.Destroyed || !target.IsInUse) && building == null) {
+			// A target the pool did not hand out (a boss's reactor) is in play while it is active.
+			bool inPlay = target != null && !target.Destroyed && (target.IsInUse || target.PrefabName == null);
+			if (!inPlay && building == null) {
 				continue;
 			}
 			Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);

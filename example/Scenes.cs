@@ -12,7 +12,7 @@ public static class Scenes {
 		Host.RegisterScene("StartMenu", MenuScene.Build);
 		Host.RegisterScene("MainMenu", MenuScene.Build);
 		foreach (string name in LevelSceneNames) {
-			Host.RegisterScene(name, LevelScene.Build);
+			Host.RegisterScene(name, name == "Endless" ? (System.Action)LevelScene.BuildEndless : LevelScene.Build);
 		}
 		GameObject stats = Host.Prefab("StatsManager");
 		stats.AddComponent<StatsManager>();

@@ -17,7 +17,6 @@ public class GameManager : MonoBehaviour {
 
 	private AdManager _adManager;
 	private PowerUpManager _powerUpManager;
-	private string _levelScene;
 
 	/// <summary>
 	/// Created on first use and kept across scene loads. A destroyed instance counts as null, so
@@ -215,8 +214,9 @@ public class GameManager : MonoBehaviour {
 
 	public void StartPlaying() {
 		Profile profile = Profiles.Current;
-		// A slot that starts its first game is written now, and remembered as the current one.
-		if (profile.Active && profile.New) {
+		// A slot in play is written now (a new game's Active flag with it), and remembered as the
+		// current one. The start profiles are saved empty when made, so New alone would miss them.
+		if (profile.Active) {
 			profile.Save();
 			Profiles.Current = profile;
 		}
@@ -247,12 +247,7 @@ public class GameManager : MonoBehaviour {
 		Profiles.Current.Upgrades.Prepare();
 		hasWon = false;
 
-		// The debug level that LevelManager builds names no scene; it replays the scene last loaded.
-		if (!string.IsNullOrEmpty(Levels.Current.City.SceneName)) {
-			_levelScene = Levels.Current.City.SceneName;
-		}
-
 		Time.timeScale = 1;
-		Application.LoadLevel(_levelScene);
+		Application.LoadLevel(Levels.Current.City.SceneName);
 	}
 }

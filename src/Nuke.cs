@@ -24,6 +24,8 @@ public class Nuke : PowerUpEffect {
 
 	public override bool executeEffect ()
 	{
+		// The first nuke picked up ends the nuke tutorial; later drops are random power-ups.
+		Profiles.Current.TutorialNuke = true;
 		// The nuke is lost if the stock is already at capacity, but the pickup still counts as
 		// used.
 		if (GameManager.instance.Nukes < Upgrades.Get(UpgradeType.NukeCapacity).Effect)

@@ -37,6 +37,11 @@ public class SiloMissile : MonoBehaviour {
 		_acceleration = Acceleration * (1f + Upgrades.Get(UpgradeType.MissileSpeed).Effect / 100f);
 		_damage = Damage * (1f + Upgrades.Get(UpgradeType.MissileDamage).Effect / 100f);
 		_radius = Radius * (1f + Upgrades.Get(UpgradeType.MissileArea).Effect / 100f);
+		// The MegaBlast power-up widens the blast while it runs.
+		PowerUpEffect megaBlast = GameManager.instance.getPowerUpIfActive(typeof(MegaBlast));
+		if (megaBlast != null) {
+			_radius *= megaBlast.effectValue;
+		}
 
 		transform.LookAt(target);
 		_flying = true;

@@ -16,6 +16,8 @@ public class UpgradeItem : MonoBehaviour {
 	public void Init(Upgrade upgrade) {
 		_upgrade = upgrade;
 		_upgrade.GUIControl = this;
+		// The row is named after its upgrade, so its buy button is "<name>/Buy".
+		gameObject.name = upgrade.Name;
 		UpdateThis();
 	}
 

@@ -36,6 +36,8 @@ public class UpgradeScreen : MonoBehaviour {
 		}
 		_leaving = true;
 
+		// ShowShop dimmed the back; it fades off as play starts.
+		GameManager.instance.GameplayGUI.DoDimOff(null);
 		GameManager.instance.GameplayGUI.ShowGame();
 		GameManager.instance.LevelManager.StartPlaying();
 	}

@@ -33,6 +33,9 @@ public abstract class dfControl : MonoBehaviour {
 
 	public event MouseEventHandler Click;
 
+	// Raised by Show and Hide when the control's own visibility changes.
+	public event PropertyChangedEventHandler<bool> IsVisibleChanged;
+
 	public bool IsVisible {
 		get {
 			if (!_isVisible || !enabled || !gameObject.activeInHierarchy) {
@@ -130,11 +133,21 @@ public abstract class dfControl : MonoBehaviour {
 	}
 
 	public void Show() {
-		_isVisible = true;
+		SetVisible(true);
 	}
 
 	public void Hide() {
-		_isVisible = false;
+		SetVisible(false);
+	}
+
+	private void SetVisible(bool value) {
+		if (_isVisible == value) {
+			return;
+		}
+		_isVisible = value;
+		if (IsVisibleChanged != null) {
+			IsVisibleChanged(this, value);
+		}
 	}
 
 	public void AddControl(dfControl child) {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-public static class Program {
+static class Program {
 	/// <summary>
 	/// PORT SECRET [KEY=VALUE ...]: serves until standard input closes or Ctrl+C.
 	/// </summary>

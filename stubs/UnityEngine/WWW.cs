@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's WWW (UnityEngine): a real HTTP GET, sent where WWW_HOSTS points a host name, written for this project.
+// Stand-in for the Unity engine's WWW (UnityEngine): a real HTTP GET, sent where WWW_HOSTS points a host name (and nowhere off this machine), written for this project.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -47,6 +47,10 @@ namespace UnityEngine {
 		}
 
 		void Fetch(string url) {
+			if (url == null) {
+				_error = "Could not resolve host";
+				return;
+			}
 			try {
 				using (HttpResponseMessage response = _client.GetAsync(url).GetAwaiter().GetResult()) {
 					_text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
@@ -60,10 +64,11 @@ namespace UnityEngine {
 		}
 
 		// WWW_HOSTS="host=127.0.0.1:PORT,...": requests for a listed host name go to that address.
+		// Any other host but this machine is not reached (null).
 		static string Rewrite(string url) {
-			string setting = Environment.GetEnvironmentVariable("WWW_HOSTS");
-			if (string.IsNullOrEmpty(setting) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) {
-				return url;
+			string setting = Environment.GetEnvironmentVariable("WWW_HOSTS") ?? "";
+			if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) {
+				return null;
 			}
 			var map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			foreach (string entry in setting.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
@@ -73,7 +78,7 @@ namespace UnityEngine {
 				}
 			}
 			if (!map.TryGetValue(uri.Host, out string address)) {
-				return url;
+				return uri.IsLoopback ? url : null;
 			}
 			return "http://" + address + uri.PathAndQuery;
 		}
