@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static SceneGui;
 
 /// <summary>
 /// The level scene, as a Unity scene file would hold it: the camera, the city (buildings and three
@@ -212,8 +213,12 @@ public static class LevelScene {
 		return missile;
 	}
 
+	// The root flies the path and the blimp floats about it, so the blimp sits on a child of the root.
 	private static BasicBlimp Blimp<T>(string name, float health, float speed, int points) where T : BasicBlimp {
+		GameObject root = Host.Prefab(name);
 		T blimp = Enemy<T>(name, health, 3f, points, points / 20);
+		blimp.transform.parent = root.transform;
+		blimp.RootObject = root;
 		blimp.Speed = speed;
 		blimp.explosion = _explosion;
 		blimp.damageEffects = new[] { Particles(blimp.gameObject, "Smoke 1"), Particles(blimp.gameObject, "Smoke 2") };
@@ -362,7 +367,7 @@ public static class LevelScene {
 		BasicMissile megaMissile = Missile<MegaMissile>("Mega Missile", 3f, 1.5f, 60f, 1000);
 		((MegaMissile)megaMissile).FinalExplosion = _bigExplosion;
 		GameObject mega = megaMissile.gameObject;
-		GameObject blimp = Blimp<BasicBlimp>("Blimp", 4f, 4f, 500).gameObject;
+		GameObject blimp = Blimp<BasicBlimp>("Blimp", 4f, 4f, 500).RootObject;
 		BasicBlimp bossBlimp = Blimp<BossBlimp>("Boss Blimp", 20f, 3f, 5000);
 		GameObject plane = Plane("Plane").gameObject;
 		GameObject boss = BossPrefab(basic, fast).gameObject;
@@ -387,7 +392,7 @@ public static class LevelScene {
 		LevelManager manager = managerObject.AddComponent<LevelManager>();
 		manager.Soundtrack = Host.Prefab("Soundtrack").AddComponent<AudioSource>();
 		manager.BarrageBalloon = Balloon();
-		manager.MoneyObjectPrefab = MoneyBlimp(bossBlimp);
+		manager.MoneyObjectPrefab = MoneyBlimp();
 
 		if (_endless) {
 			// The challenge: one long level of ever harder stages, played until it is lost.
@@ -418,7 +423,7 @@ public static class LevelScene {
 			}, null),
 			Instance(managerObject, 3, new[] {
 				Stage("Stage 1", null, Wave(basic, 5, 1f, 2f), Wave(blimp, 2, 2f, 4f)),
-				Stage("Stage 2", Talks(("Villain", "Meet my flagship!")), Wave(bossBlimp.gameObject, 1, 1f, 1f)),
+				Stage("Stage 2", Talks(("Villain", "Meet my flagship!")), Wave(bossBlimp.RootObject, 1, 1f, 1f)),
 				Stage("Stage 3", null, Wave(boss, 1, 1f, 1f)),
 			}, null),
 			Instance(managerObject, 4, new[] {
@@ -528,18 +533,14 @@ public static class LevelScene {
 	}
 
 	// The money blimp: a slow blimp that pays on its death through MoneyKill, with its tutorial talk.
-	private static GameObject MoneyBlimp(BasicBlimp template) {
-		// The root flies the path and the blimp floats about it, so the blimp sits on a child of the root.
-		GameObject root = Host.Prefab("Money Blimp");
+	private static GameObject MoneyBlimp() {
 		BasicBlimp blimp = Blimp<BasicBlimp>("Money Blimp", 3f, 4f, 500);
-		blimp.transform.parent = root.transform;
-		blimp.RootObject = root;
 		GameObject tutorial = Child(blimp.gameObject, "Money Tutorial", Vector3.zero);
 		AddTalk(tutorial, Talks(("Officer", "A money blimp! Shoot it down for extra cash.")));
 		MoneyKill kill = Child(blimp.gameObject, "Money", Vector3.zero).AddComponent<MoneyKill>();
 		kill.Money = 500;
 		kill.Tutorial = tutorial;
-		return root;
+		return blimp.RootObject;
 	}
 
 	// ---- GUI ----
@@ -849,16 +850,6 @@ public static class LevelScene {
 
 	// ---- GUI helpers ----
 
-	private static T Control<T>(Transform parent, string name, float x, float y, float w, float h) where T : dfControl {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		T control = go.AddComponent<T>();
-		control.RelativePosition = new Vector3(x, y, 0f);
-		control.Width = w;
-		control.Height = h;
-		return control;
-	}
-
 	// A container: no area of its own, so taps pass through it to the sky.
 	private static dfPanel Panel(Transform parent, string name) {
 		return Control<dfPanel>(parent, name, 0, 0, 0, 0);
@@ -887,12 +878,6 @@ public static class LevelScene {
 			Bind(button, "Click", target, method);
 		}
 		return button;
-	}
-
-	private static void Bind(Component source, string sourceEvent, Component target, string method) {
-		dfEventBinding binding = source.gameObject.AddComponent<dfEventBinding>();
-		binding.DataSource = new dfComponentMemberInfo { Component = source, MemberName = sourceEvent };
-		binding.DataTarget = new dfComponentMemberInfo { Component = target, MemberName = method };
 	}
 
 	private static dfProgressBar ProgressBar(Transform parent, string name, float x, float y, float w, float h) {

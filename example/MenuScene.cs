@@ -1,4 +1,5 @@
 using UnityEngine;
+using static SceneGui;
 
 /// <summary>
 /// The "StartMenu" scene (also loaded as "MainMenu"), as the scene file holds it: the cameras and the
@@ -344,13 +345,7 @@ public static class MenuScene {
 	}
 
 	private static T Control<T>(GameObject parent, string name, float x, float y, float w, float h) where T : dfControl {
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		T control = go.AddComponent<T>();
-		control.RelativePosition = new Vector3(x, y, 0);
-		control.Width = w;
-		control.Height = h;
-		return control;
+		return SceneGui.Control<T>(parent.transform, name, x, y, w, h);
 	}
 
 	private static dfLabel Label(Component parent, string name, string text, float x, float y, float w, float h) {
@@ -361,15 +356,5 @@ public static class MenuScene {
 		dfLabel label = Control<dfLabel>(parent, name, x, y, w, h);
 		label.Text = text;
 		return label;
-	}
-
-	/// <summary>
-	/// A scene binding: the source's event calls the target's method. It lives on the source's object.
-	/// </summary>
-	private static dfEventBinding Bind(Component source, string eventName, Component target, string method) {
-		dfEventBinding binding = source.gameObject.AddComponent<dfEventBinding>();
-		binding.DataSource = new dfComponentMemberInfo { Component = source, MemberName = eventName };
-		binding.DataTarget = new dfComponentMemberInfo { Component = target, MemberName = method };
-		return binding;
 	}
 }
