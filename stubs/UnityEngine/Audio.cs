@@ -28,11 +28,6 @@ namespace UnityEngine {
 			set { _clip = value; }
 		}
 
-		public bool playOnAwake {
-			get { return _playOnAwake; }
-			set { _playOnAwake = value; }
-		}
-
 		public bool loop {
 			get { return _loop; }
 			set { _loop = value; }
@@ -77,10 +72,6 @@ namespace UnityEngine {
 			source.volume = volume;
 			source.Play();
 			Object.Destroy(go, clip.length);
-		}
-
-		public void Stop() {
-			_playing = false;
 		}
 
 		internal override void EngineEnable() {

@@ -422,14 +422,6 @@ namespace UnityEngine {
 			}
 		}
 
-		internal static void SendToAll(string message, bool arg) {
-			foreach (MonoBehaviour mb in LiveBehaviours()) {
-				if (StillLive(mb)) {
-					Send(mb, message, arg, true);
-				}
-			}
-		}
-
 		internal static void LoadScene(string name) {
 			if (!Scenes.TryGetValue(name, out Action build)) {
 				Console.Error.WriteLine("Level '" + name + "' couldn't be loaded because it has not been registered.");

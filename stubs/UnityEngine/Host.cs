@@ -87,16 +87,6 @@ namespace UnityEngine {
 			Input.QueueKey(key);
 		}
 
-		// Sends OnApplicationFocus(focus) to every live behaviour.
-		public static void ApplicationFocus(bool focus) {
-			Engine.SendToAll("OnApplicationFocus", focus);
-		}
-
-		// Sends OnApplicationPause(paused) to every live behaviour.
-		public static void ApplicationPause(bool paused) {
-			Engine.SendToAll("OnApplicationPause", paused);
-		}
-
 		public static void Shutdown() {
 			PlayerPrefs.Save();
 		}

@@ -23,10 +23,6 @@ namespace UnityEngine {
 		public TouchPhase phase {
 			get { return _phase; }
 		}
-
-		public Vector2 position {
-			get { return _position; }
-		}
 	}
 
 	public static class Input {

@@ -68,10 +68,6 @@ namespace UnityEngine {
 			get { return (float)Math.Sqrt(sqrMagnitude); }
 		}
 
-		public Vector3 normalized {
-			get { return Normalize(this); }
-		}
-
 		public void Normalize() {
 			this = Normalize(this);
 		}
@@ -344,10 +340,6 @@ namespace UnityEngine {
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
-		public static implicit operator Color(Color32 c) {
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
 		public override string ToString() {
 			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 		}
@@ -364,14 +356,6 @@ namespace UnityEngine {
 			this.g = g;
 			this.b = b;
 			this.a = a;
-		}
-
-		public static implicit operator Color32(Color c) {
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		static byte ToByte(float f) {
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 		}
 	}
 

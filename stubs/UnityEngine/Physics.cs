@@ -65,11 +65,6 @@ namespace UnityEngine {
 		[SerializeField]
 		Vector3 _size = Vector3.one;
 
-		public Vector3 center {
-			get { return _center; }
-			set { _center = value; }
-		}
-
 		public Vector3 size {
 			get { return _size; }
 			set { _size = value; }
@@ -128,11 +123,6 @@ namespace UnityEngine {
 		Vector3 _center;
 		[SerializeField]
 		float _radius = 0.5f;
-
-		public Vector3 center {
-			get { return _center; }
-			set { _center = value; }
-		}
 
 		public float radius {
 			get { return _radius; }

@@ -256,16 +256,6 @@ namespace UnityEngine {
 		float _playStart;
 		float _emissionEnd = float.NegativeInfinity;
 
-		public bool playOnAwake {
-			get { return _playOnAwake; }
-			set { _playOnAwake = value; }
-		}
-
-		public float duration {
-			get { return _duration; }
-			set { _duration = value; }
-		}
-
 		public bool loop {
 			get { return _loop; }
 			set {
