@@ -17,14 +17,14 @@ public class OnlineTests {
 	/// <summary>
 	/// A started server that the game's server names point at (WWW_HOSTS is read at each request).
 	/// </summary>
-	public static GameServer StartServer(string secret, params string[] settings) {
+	internal static GameServer StartServer(string secret, params string[] settings) {
 		GameServer server = new GameServer(GameServer.FreePort(), secret, settings.ToDictionary(s => s.Split('=')[0], s => s.Split('=')[1]));
 		server.Start();
 		PointAt(server.Port);
 		return server;
 	}
 
-	public static void PointAt(int port) {
+	internal static void PointAt(int port) {
 		Environment.SetEnvironmentVariable("WWW_HOSTS", "games.server.example=127.0.0.1:" + port + ",test.server.example=127.0.0.1:" + port);
 	}
 

@@ -7,12 +7,12 @@ using Xunit;
 public class PlayTests {
 
 	// The enemies in play, as `show` lists them.
-	public static List<TargetObject> Enemies() {
+	internal static List<TargetObject> Enemies() {
 		return Host.SceneObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<TargetObject>())
 			.Where(t => !t.Destroyed && (t.IsInUse || t.PrefabName == null) && !(t is PowerUpCube)).ToList();
 	}
 
-	public static bool Ended() {
+	internal static bool Ended() {
 		return GameManager.instance.GameplayGUI.WinPanel.IsVisible || GameManager.instance.GameplayGUI.LosePanel.IsVisible;
 	}
 
@@ -21,14 +21,14 @@ public class PlayTests {
 	/// seconds: talks are clicked on, the shop left, and the enemies that pass the filter are hit
 	/// once they are on screen. Returns the enemy classes met.
 	/// </summary>
-	public static HashSet<string> Play(int order, Func<TargetObject, bool> shoot, Func<bool> until = null) {
+	internal static HashSet<string> Play(int order, Func<TargetObject, bool> shoot, Func<bool> until = null) {
 		Levels.Current = GameManager.instance.Levels.GetActiveCities(false, Profiles.Current.CurrentDifficulty)[0].Levels[order];
 		GameManager.instance.StartPlaying();
 		TestGame.Do("wait 0.1");
 		return Play(shoot, until);
 	}
 
-	public static HashSet<string> Play(Func<TargetObject, bool> shoot, Func<bool> until) {
+	internal static HashSet<string> Play(Func<TargetObject, bool> shoot, Func<bool> until) {
 		HashSet<string> met = new HashSet<string>();
 		for (int i = 0; i < 500 && !Ended() && (until == null || !until()); i++) {
 			foreach (string control in new[] { "Talk", "Continue" }) {
