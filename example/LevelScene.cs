@@ -777,8 +777,7 @@ public static class LevelScene {
 		shop.UpgradeList = Control<dfScrollPanel>(panel.transform, "Upgrades", 112, 80, 800, 600);
 		Button(panel.transform, "Continue", "Continue", 800, 700, 200, 50, shop, "ClickPlay");
 
-		// The store product (no ads); its price tag is the buy button and keeps this text until the
-		// store reports a price.
+		// The store product (no ads); its price tag is the buy button, and shows the store's price.
 		dfPanel iap = Control<dfPanel>(panel.transform, "Remove Ads", 112, 700, 400, 50);
 		Label(iap.transform, "Remove Ads Title", "Remove Ads", 0, 0, 200, 50);
 		UpgradeIAPItem iapItem = iap.gameObject.AddComponent<UpgradeIAPItem>();
