@@ -489,10 +489,10 @@ public static class LevelScene {
 	// and homing missiles place themselves.
 	private static void SpawnArea(Launcher launcher, GameObject prefab) {
 		Vector3 min = new Vector3(-22f, 36f, 0f), max = new Vector3(22f, 40f, 0f);
-		if (prefab.GetComponent<BasicBlimp>() != null) {
+		if (prefab.GetComponentInChildren<BasicBlimp>() != null) {
 			min = new Vector3(-34f, 20f, 0f);
 			max = new Vector3(-34f, 26f, 0f);
-			bool boss = prefab.GetComponent<BossBlimp>() != null;
+			bool boss = prefab.GetComponentInChildren<BossBlimp>() != null;
 			launcher.TargetMin = new Vector3(boss ? 0f : 40f, 20f, 0f);
 			launcher.TargetMax = new Vector3(boss ? 0f : 40f, boss ? 20f : 26f, 0f);
 		} else if (prefab.GetComponent<Boss>() != null || prefab.GetComponent<Cockpit>() != null) {
@@ -503,6 +503,9 @@ public static class LevelScene {
 		} else if (prefab.GetComponent<PlaneStrafe>() != null) {
 			launcher.StrafeRuns = 2;
 			launcher.StrafePause = 2f;
+		} else if (prefab.GetComponent<MiniMissile>() != null) {
+			// Behind the tap wall, so that a mini missile starts outside it and meets its building first.
+			min.z = max.z = 10f;
 		} else if (prefab.GetComponent<Beam>() != null) {
 			min = new Vector3(-20f, 30f, 0f);
 			max = new Vector3(20f, 30f, 0f);
@@ -577,6 +580,7 @@ public static class LevelScene {
 		FadeOut(stageFade, gui.StageTitle, 1.25f, 0.5f);
 		gui.BuffAnnounce = Label(game.transform, "Buff Announce", "", 312, 200, 400, 40);
 		gui.BuffAnnounceTitle = Label(gui.BuffAnnounce.transform, "Buff Title", "", 0, 0, 400, 40);
+		FadeOut(gui.BuffAnnounce.gameObject.AddComponent<dfTweenFloat>(), gui.BuffAnnounce, 1.25f, 0.5f);
 		gui.NoticeTitle = Label(game.transform, "Notice", "", 312, 120, 400, 30);
 		gui.NoticeContent = Label(gui.NoticeTitle.transform, "Notice Text", "", 0, 30, 400, 30);
 		gui.BossHealthBar = ProgressBar(game.transform, "Boss Health", 312, 20, 400, 16);
@@ -597,7 +601,8 @@ public static class LevelScene {
 		TalkPanel(root.transform);
 
 		// Pause panel.
-		dfPanel pause = Panel(root.transform, "Pause Panel");
+		// A pause screen covers the screen, so a tap while paused stops there.
+		dfPanel pause = Control<dfPanel>(root.transform, "Pause Panel", 0, 0, 1024, 768);
 		gui.PausePanel = pause;
 		Label(pause.transform, "Paused", "Paused", 412, 150, 200, 40);
 		gui.PauseCityTitle = Label(pause.transform, "Pause City", "", 312, 200, 400, 30);
@@ -830,13 +835,15 @@ public static class LevelScene {
 	private static void SideButton<T>(Transform parent, string name, string text, int index, GameplayGUI gui) where T : ActivatePower {
 		dfLabel button = Button(parent, name, text, 934, 500 - index * 90, 80, 80, null, null);
 		T power = button.gameObject.AddComponent<T>();
+		// Switched on by its button once play starts, so that Start reads the upgrade bought in the shop.
+		power.enabled = false;
 		GameplaySideButton side = button.gameObject.AddComponent<GameplaySideButton>();
 		side.Power = power;
 		side.Progress = ProgressBar(button.transform, "Cooldown", 0, 70, 80, 10);
 		Bind(button, "Click", side, "OnClick");
 		FlakGun flak = power as FlakGun;
 		if (flak != null) {
-			flak.Duration = 6f;
+			flak.Duration = 15f;
 			flak.Interval = 0.5f;
 			flak.Radius = 5f;
 			flak.Explosion = _explosion;

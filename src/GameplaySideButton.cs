@@ -22,10 +22,12 @@ public class GameplaySideButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the powers bought in the shop get a button.
+	/// Only the powers bought in the shop get a button; their power is switched on here, after the
+	/// shop, so that its Start reads the bought upgrade's cooldown.
 	/// </summary>
 	public void StartGame() {
 		if (Available) {
+			Power.enabled = true;
 			_control.Show();
 		} else {
 			_control.Hide();

@@ -110,6 +110,10 @@ public class LoseScreen : MonoBehaviour
         // scores skip name entry and show retry and main menu instead.
         if (points > 0 && points > oldPoints)
         {
+            Profiles.Current.SetHighscore(Levels.Current.HighScoreType, points);
+            Profiles.Current.Save();
+            PlayerPrefs.Save();
+
             //get current name and set ability for changing
             NameFieldTitle.Show();
             NameTextbox.Show();

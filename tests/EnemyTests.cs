@@ -25,6 +25,16 @@ public class EnemyTests {
 	}
 
 	[Fact]
+	public void AnUnshotBlimpCrossesTheSkyAndMiniMissilesHitTheCity() {
+		NewGame();
+		PlayTests.Play(1, t => !(t is BasicBlimp), () => Object.FindObjectsOfType<GameStage>().Any(s => s.name == "Stage 3" && s.isRunning));
+		Assert.DoesNotContain(PlayTests.Enemies(), t => t is BasicBlimp);
+		Assert.False(PlayTests.Ended());
+		// Three minis of 5 each, each on its building at least (one may graze another on its way); every missile was shot down.
+		Assert.InRange(Object.FindObjectsOfType<Targetable>().Sum(t => t.health.maxValue - t.health.value), 15f, 30f);
+	}
+
+	[Fact]
 	public void CratesThatReachTheGroundAreSaved() {
 		NewGame();
 		HostageLauncher crates = null;

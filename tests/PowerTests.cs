@@ -9,21 +9,16 @@ using Xunit;
 /// </summary>
 public class PowerTests {
 
-	// The first level's stage 1 running: upgrades bought as the shop does, then New Game and its intro talk.
-	static void PlayFirstLevel(params UpgradeType[] bought) {
+	// The first level's stage 1 running: New Game and its intro talk.
+	static void PlayFirstLevel() {
 		TestGame.Start();
-		foreach (UpgradeType type in bought) {
-			Upgrade upgrade = Upgrades.Get(type);
-			upgrade.Level++;
-			upgrade.OnBuy();
-		}
 		TestGame.Do("click New Game", "wait 4", "click Talk", "wait 7");
 	}
 
-	// Level 3 of a debug build's unlocked profile, after buying in its shop.
-	static void PlayThirdLevelAfterBuying(params string[] rows) {
+	// A level (Level_2, Level_3) of a debug build's unlocked profile, after buying in its shop.
+	static void PlayLevelAfterBuying(string level, params string[] rows) {
 		TestGame.Start(true);
-		TestGame.Do("click Unlock All", "wait 2", "click Levels", "wait 1", "click Level_3", "wait 3");
+		TestGame.Do("click Unlock All", "wait 2", "click Levels", "wait 1", "click " + level, "wait 3");
 		foreach (string row in rows) {
 			TestGame.Do("click " + row + "/Buy");
 		}
@@ -48,7 +43,7 @@ public class PowerTests {
 
 	[Fact]
 	public void NukesBoughtAreShownAndFiredByAHoldAndByTheButton() {
-		PlayThirdLevelAfterBuying("Extra Nuke", "Extra Nuke");
+		PlayLevelAfterBuying("Level_3", "Extra Nuke", "Extra Nuke");
 		Assert.Equal("Nukes (label): [sprite \"nukeColor\"][sprite \"nukeColor\"]", Line("Nukes (label)"));
 		TestGame.Do("wait 9");
 		Assert.NotEmpty(Enemies());
@@ -92,6 +87,8 @@ public class PowerTests {
 		Assert.Equal(1, GameManager.instance.Nukes);
 		Assert.Contains("Buff Title (label): +1 Nuke", TestGame.Screen());
 		Assert.True(Profiles.Current.TutorialNuke);
+		TestGame.Do("wait 1");
+		Assert.DoesNotContain("Buff Title", TestGame.Screen());
 	}
 
 	[Fact]
@@ -118,8 +115,12 @@ public class PowerTests {
 	}
 
 	[Fact]
-	public void BoughtPowersGetButtonsAndCoolDownAfterUse() {
-		PlayFirstLevel(UpgradeType.Restock, UpgradeType.Repair);
+	public void PowersBoughtInTheShopGetButtonsAndCoolDownAfterUse() {
+		// Restock needs Launcher Capacity 1 (which needs Building Life 2), Emergency Repairs Reload time 3.
+		PlayLevelAfterBuying("Level_2", "Building Life", "Building Life", "Launcher Capacity", "Restock",
+			"Reload time", "Reload time", "Reload time", "Emergency Repairs");
+		TestGame.Do("wait 7");
+		int full = Missiles();
 		string screen = TestGame.Screen();
 		Assert.Contains("Restock (label): Restock", screen);
 		Assert.Contains("Emergency Repair (label): Repair", screen);
@@ -127,28 +128,32 @@ public class PowerTests {
 
 		// A full reload bar refills the first shot at once.
 		TestGame.Do("tap 512 600", "tap 512 600", "tap 512 600");
-		Assert.InRange(Missiles(), 0, 8);
+		Assert.InRange(Missiles(), 0, full - 1);
 		TestGame.Do("click Restock");
-		Assert.Equal(9, Missiles());
+		Assert.Equal(full, Missiles());
 		Assert.Contains("Cooldown (progress bar): 1/1", TestGame.Screen());
 
 		// During the cooldown a second click does nothing.
 		TestGame.Do("wait 2", "tap 512 600", "tap 512 600", "tap 512 600");
 		int missiles = Missiles();
-		Assert.InRange(missiles, 0, 8);
+		Assert.InRange(missiles, 0, full - 1);
 		TestGame.Do("click Restock");
 		Assert.Equal(missiles, Missiles());
 		Assert.StartsWith("Cooldown (progress bar): 0.9", Line("Cooldown"));
 
 		Targetable building = Object.FindObjectsOfType<Targetable>().First(t => !(t is Silo));
-		building.takeDamage(60f);
+		building.takeDamage(building.health.maxValue / 2f);
 		TestGame.Do("click Emergency Repair", "wait 1.5");
-		Assert.Equal(building.health.maxValue * 0.93f, building.health.value, 0);
+		Assert.Equal(building.health.maxValue * 0.83f, building.health.value, 0);
+
+		// Restock's 60 s are over: its button takes a click again.
+		TestGame.Do("wait 57");
+		Assert.True(dfGUIManager.ClickControl("Restock"));
 	}
 
 	[Fact]
 	public void BarrageBalloonsFromTheShopRiseAndStopMissiles() {
-		PlayThirdLevelAfterBuying("Barrage Balloons");
+		PlayLevelAfterBuying("Level_3", "Barrage Balloons");
 		TestGame.Do("wait 4");
 		BarrageBalloon[] balloons = Object.FindObjectsOfType<BarrageBalloon>();
 		Assert.Equal(12, balloons.Length);
@@ -172,6 +177,10 @@ public class PowerTests {
 		Assert.Contains("Talk Text (label): A money blimp! Shoot it down for extra cash.", TestGame.Screen());
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Profiles.Current.TutorialMoneyBlimp);
+		// While paused, a tap on the talk stops at the pause panel.
+		TestGame.Do("key Escape", "tap 500 118", "click Resume");
+		Assert.Contains("Talk Text (label): A money blimp!", TestGame.Screen());
+		Assert.Equal(0f, Time.timeScale);
 
 		TestGame.Do("click Talk");
 		Assert.Equal(1f, Time.timeScale);

@@ -170,6 +170,15 @@ public class ScreensTests {
 		string screen = TestGame.Screen();
 		Assert.Contains("Points Title (label): New Highscore", screen);
 		Assert.Contains("Name Title (label): Enter Name", screen);
+
+		// Not submitted, the new best is still the record: the next challenge shows it and a lower score does not beat it.
+		TestGame.Do("key Escape", "wait 3", "click Back", "wait 1", "click Challenge", "wait 4", "click Continue", "wait 7", "key Escape");
+		Assert.Contains("Level Record Value (label): 500", TestGame.Screen());
+		TestGame.Do("click Resume");
+		GameManager.instance.addPoints(Vector3.zero, 200, 0f);
+		DestroyAll<Silo>(3);
+		TestGame.Do("wait 3");
+		Assert.Contains("Points Title (label): Points", TestGame.Screen());
 	}
 
 	[Fact]
