@@ -712,6 +712,7 @@ public static class LevelScene {
 		screen.NameTextbox.GetComponent<TextboxName>().SubmitLink = screen.SubmitHighScoreButton;
 		screen.ShowHighscorePanel = Panel(holder.transform, "Highscores");
 		screen.FinalHighScores = Control<dfScrollPanel>(screen.ShowHighscorePanel.transform, "Highscore List", 262, 200, 500, 300);
+		screen.FinalHighScores.AutoLayout = true;
 		screen.FinalHighScoreMessage = Label(screen.ShowHighscorePanel.transform, "Highscore Message", "", 262, 520, 500, 30);
 		Button(screen.ShowHighscorePanel.transform, "Continue", "Continue", 412, 600, 200, 50, screen, "HighscoresDone");
 		screen.HighscoreItem = HighscoreRow();
@@ -763,6 +764,7 @@ public static class LevelScene {
 		lose.NameTextbox.GetComponent<TextboxName>().SubmitLink = lose.LinkSubmit;
 		lose.FinalPanel = Panel(panel.transform, "Final Result");
 		lose.FinalHighScores = Control<dfScrollPanel>(lose.FinalPanel.transform, "Highscore List", 262, 200, 500, 300);
+		lose.FinalHighScores.AutoLayout = true;
 		lose.FinalHighScoreMessage = Label(lose.FinalPanel.transform, "Highscore Message", "", 262, 520, 500, 30);
 		lose.HighscoreItem = HighscoreRow();
 		lose.LinkRetry = Button(panel.transform, "Retry", "Retry", 412, 560, 200, 50, gui, "ClickRetry");

@@ -235,6 +235,7 @@ public static class MenuScene {
 	private static void BuildProfilesPage(MenuSystem menu, dfPanel page) {
 		Label(page, "Profiles Title", "Profiles", 312, 60, 400, 60);
 		dfScrollPanel list = Control<dfScrollPanel>(page, "Profile List", 162, 150, 700, 500);
+		list.AutoLayout = true;
 
 		GameObject row = Host.Prefab("Profile");
 		dfLabel rowLabel = row.AddComponent<dfLabel>();
@@ -244,6 +245,8 @@ public static class MenuScene {
 		item.Title = rowLabel;
 		item.Stars = Label(rowLabel, "Profile Stars", "", 20, 55, 400, 35);
 		item.Money = Label(rowLabel, "Profile Money", "", 440, 55, 240, 35);
+		item.Stars.IsInteractive = false;
+		item.Money.IsInteractive = false;
 		LabelClickable clickable = row.AddComponent<LabelClickable>();
 		Bind(clickable, "Click", item, "SwitchProfile");
 
@@ -269,6 +272,7 @@ public static class MenuScene {
 		LevelSelectTile tile = tileObject.AddComponent<LevelSelectTile>();
 		tile.CityTitle = Label(tilePanel, "City", "", 0, 5, 600, 50);
 		tile.Title = Label(tilePanel, "Title", "", 30, 5, 570, 50);
+		tile.Title.IsInteractive = false;
 		Bind(tileObject.AddComponent<LabelClickable>(), "Click", tile, "Startlevel");
 		tile.ActiveTop = new Color32(255, 230, 120, 255);
 		tile.ActiveBottom = new Color32(255, 160, 40, 255);
@@ -293,6 +297,7 @@ public static class MenuScene {
 		Label(page, "Highscores Title", "Highscores", 312, 30, 400, 60);
 		HighscoresScreen screen = page.gameObject.AddComponent<HighscoresScreen>();
 		screen.HighscoresList = Control<dfScrollPanel>(page, "Highscore List", 212, 100, 600, 560);
+		screen.HighscoresList.AutoLayout = true;
 		screen.Message = Label(page, "Highscore Message", "", 212, 100, 600, 40);
 
 		GameObject row = Host.Prefab("Highscore Row");

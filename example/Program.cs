@@ -67,6 +67,11 @@ public static class Program {
 					Console.WriteLine("no textbox named " + words[1]);
 					break;
 				}
+				// A player cannot type into a read-only box.
+				if (box.ReadOnly) {
+					Console.WriteLine("textbox " + words[1] + " is read-only");
+					break;
+				}
 				box.Text = words.Length > 2 ? words[2] : "";
 				Host.Step();
 				break;

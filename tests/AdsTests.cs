@@ -88,6 +88,7 @@ public class AdsTests {
 		Assert.Equal("Level0", Host.LoadedScene);
 		Assert.NotNull(AdManager.Singleton.GetComponent<AdNetworkAdMob>());
 		Assert.NotNull(AdManager.Singleton.GetComponent<AdNetworkChartboost>());
+		Assert.Contains("CB: INTER FAIL Default NoAdFound", AdManager.Singleton.Message);
 
 		TestGame.Do("key Escape", "wait 2");
 

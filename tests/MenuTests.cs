@@ -56,8 +56,8 @@ public class MenuTests {
 		string list = TestGame.Screen();
 		Assert.Contains("Profile(Clone) (label): Profile 2", list);
 		Assert.Contains("Profile Stars (label): Start new game", list);
-		// The current profile's row takes no click.
-		TestGame.Do("click Profile 1", "wait 1");
+		// The current profile's row, the list's first, takes no click.
+		TestGame.Do("tap 500 598", "wait 1");
 		Assert.Equal("StartMenu", Host.LoadedScene);
 
 		TestGame.Do("click Profile 2", "wait 1");
@@ -91,7 +91,8 @@ public class MenuTests {
 		Assert.DoesNotContain("Back (label)", TestGame.Screen());
 		Assert.Contains("Levels (label): Levels", TestGame.Screen());
 
-		TestGame.Do("click Levels", "wait 1", "click Level_1", "wait 1");
+		// A tap on Level_1's title reaches the row.
+		TestGame.Do("click Levels", "wait 1", "tap 500 578", "wait 1");
 		Assert.Equal("Level0", Host.LoadedScene);
 		Assert.Equal("Ambush", Levels.Current.Name);
 	}

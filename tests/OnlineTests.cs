@@ -46,6 +46,11 @@ public class OnlineTests {
 		TestGame.Do("wait 2.5");
 	}
 
+	// The highscore list's rows, in the order they were made.
+	static IEnumerable<dfPanel> Rows() {
+		return Host.SceneObjects.Where(go => go.name == "Highscore Row(Clone)").Select(go => go.GetComponent<dfPanel>());
+	}
+
 	static List<AdNetwork> Networks() {
 		return (List<AdNetwork>)typeof(AdManager).GetField("_adNetworks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AdManager.Singleton);
 	}
@@ -65,6 +70,7 @@ public class OnlineTests {
 			Assert.Contains("Player (label): Bob", screen);
 			Assert.Contains("Player (label): Alice", screen);
 			Assert.Single(screen.Split('\n'), line => line == "Marker (label): You");
+			Assert.Equal(new[] { 0f, 30f }, Rows().Select(row => row.RelativePosition.y));
 			HighScore mine = GameManager.instance.HighscoresManager.HighScoresPivot.Single(h => h.Marked);
 			Assert.Equal(("Alice", 2, 800), (mine.Name, mine.Rank, mine.Score));
 			Assert.Equal("Alice", (string)Profiles.Current.Name);
@@ -87,6 +93,7 @@ public class OnlineTests {
 			string screen = TestGame.Screen();
 			Assert.Contains("Player (label): Carol", screen);
 			Assert.Contains("Player (label): Bob", screen);
+			Assert.Equal(new[] { 0f, 40f }, Rows().Select(row => row.RelativePosition.y));
 			Assert.Equal(new[] { "Carol", "Bob" }, GameManager.instance.HighscoresManager.Highscores.Select(h => h.Name));
 		} finally {
 			server.Stop();

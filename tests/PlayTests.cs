@@ -50,7 +50,8 @@ public class PlayTests {
 
 	private static string NewGame() {
 		string data = TestGame.Start();
-		TestGame.Do("click New Game", "wait 4", "click Talk");
+		// A tap on the talk's text goes on with the talk.
+		TestGame.Do("click New Game", "wait 4", "tap 500 188");
 		return data;
 	}
 

@@ -1,6 +1,7 @@
 // Replacement for the Daikon Forge GUI library (df* types): the kinds of controls, written for this project.
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public class dfPanel : dfControl {
@@ -144,12 +145,13 @@ public interface IDFVirtualScrollingTile {
 /// <summary>
 /// A panel whose children move by -ScrollPosition. Dragging (mouse or touch) is handled by
 /// subclasses through the mouse handlers; momentum keeps the scroll going after release and
-/// fades out.
+/// fades out. With AutoLayout the child controls are placed one under another each frame.
 /// </summary>
 public class dfScrollPanel : dfControl {
 	private const float MomentumDecay = 0.9f;
 
 	[SerializeField] private Vector2 _scrollPosition;
+	[SerializeField] private bool _autoLayout;
 
 	protected bool isMouseDown;
 	protected Vector2 scrollMomentum;
@@ -163,6 +165,12 @@ public class dfScrollPanel : dfControl {
 			Vector2 max = MaxScroll();
 			_scrollPosition = new Vector2(Mathf.Clamp(value.x, 0f, max.x), Mathf.Clamp(value.y, 0f, max.y));
 		}
+	}
+
+	// A vertical flow: the child controls top to bottom in ZOrder order, from the panel's top left.
+	public bool AutoLayout {
+		get { return _autoLayout; }
+		set { _autoLayout = value; }
 	}
 
 	/// <summary>
@@ -208,6 +216,9 @@ public class dfScrollPanel : dfControl {
 	}
 
 	public void Update() {
+		if (_autoLayout) {
+			ArrangeChildren();
+		}
 		if (isMouseDown) {
 			return;
 		}
@@ -236,6 +247,16 @@ public class dfScrollPanel : dfControl {
 
 	internal override Vector3 ChildOffset() {
 		return new Vector3(-_scrollPosition.x, -_scrollPosition.y, 0f);
+	}
+
+	private void ArrangeChildren() {
+		List<dfControl> children = new List<dfControl>();
+		CollectChildControls(transform, children);
+		float y = 0f;
+		foreach (dfControl child in children.Where(c => c != null).OrderBy(c => c.ZOrder)) {
+			child.RelativePosition = new Vector3(0f, y, 0f);
+			y += child.Height;
+		}
 	}
 
 	private Vector2 MaxScroll() {

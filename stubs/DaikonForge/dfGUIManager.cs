@@ -50,11 +50,12 @@ public class dfGUIManager : MonoBehaviour {
 		return new Vector2(position.x * Screen.width / _fixedWidth, Screen.height - position.y * Screen.height / _fixedHeight);
 	}
 
-	// The front-most visible control whose rectangle holds the screen point, or null.
+	// The front-most visible interactive control whose rectangle holds the screen point, or null:
+	// a control that takes no input is passed over, so the point reaches what lies under it.
 	public dfControl HitTest(Vector2 screenPosition) {
 		Vector2 gui = ScreenToGui(screenPosition);
 		foreach (dfControl control in FrontToBack(true)) {
-			if (control.Contains(gui)) {
+			if (control.IsInteractive && control.Contains(gui)) {
 				return control;
 			}
 		}
