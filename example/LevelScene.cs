@@ -39,7 +39,8 @@ public static class LevelScene {
 		_bigExplosion = Effect("Big Explosion");
 		_smoke = Effect("Smoke");
 
-		GameObject ground = Box("Ground", null, new Vector3(0f, -6f, 0f), new Vector3(140f, 6f, 30f));
+		// Its top is at y -1, where a homing missile stops (within a unit of its last waypoint): one whose building is gone meets the ground.
+		GameObject ground = Box("Ground", null, new Vector3(0f, -4f, 0f), new Vector3(140f, 6f, 30f));
 		ground.tag = "Environment";
 		GameObject wall = Box("Wall", null, new Vector3(0f, 13f, 0f), new Vector3(140f, 80f, 0.2f));
 		GameObject decoration = new GameObject("Decoration");
