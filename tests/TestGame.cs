@@ -18,6 +18,7 @@ public static class TestGame {
 		Environment.SetEnvironmentVariable("GAME_DEBUG_BUILD", debugBuild ? "1" : null);
 		Host.Reset();
 		Host.Errors.Clear();
+		Levels.Current = null;
 		Scenes.Register();
 		Host.LoadScene("StartMenu");
 		Host.Run(1.5f);
