@@ -782,7 +782,8 @@ public static class LevelScene {
 		gui.ShopPanel = panel;
 		UpgradeScreen shop = panel.gameObject.AddComponent<UpgradeScreen>();
 		gui.UpgradeLevelTitle = Label(panel.transform, "Shop Level", "", 312, 20, 400, 40);
-		shop.UpgradeList = Control<dfScrollPanel>(panel.transform, "Upgrades", 112, 80, 800, 600);
+		shop.UpgradeList = Control<CustomScrollPanel>(panel.transform, "Upgrades", 112, 80, 800, 600);
+		shop.UpgradeList.AutoLayout = true;
 		Button(panel.transform, "Continue", "Continue", 800, 700, 200, 50, shop, "ClickPlay");
 
 		// The store product (no ads); its price tag is the buy button, and shows the store's price.

@@ -296,7 +296,7 @@ public static class MenuScene {
 	private static void BuildHighscoresPage(dfPanel page) {
 		Label(page, "Highscores Title", "Highscores", 312, 30, 400, 60);
 		HighscoresScreen screen = page.gameObject.AddComponent<HighscoresScreen>();
-		screen.HighscoresList = Control<dfScrollPanel>(page, "Highscore List", 212, 100, 600, 560);
+		screen.HighscoresList = Control<CustomScrollPanel>(page, "Highscore List", 212, 100, 600, 560);
 		screen.HighscoresList.AutoLayout = true;
 		screen.Message = Label(page, "Highscore Message", "", 212, 100, 600, 40);
 

@@ -34,7 +34,7 @@ public static class Program {
 	}
 
 	/// <summary>
-	/// One command; frames run only on wait, tap, hold, key and click.
+	/// One command; frames run only on wait, tap, hold, drag, key and click.
 	/// </summary>
 	public static void Run(string line) {
 		string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
@@ -56,6 +56,11 @@ public static class Program {
 			case "hold":
 				Host.Hold(ScreenPoint(words), Number(line.Split(' ')[3]));
 				Host.Run(Number(line.Split(' ')[3]) + 0.1f);
+				break;
+			case "drag":
+				string[] at = line.Split(' ');
+				Host.Drag(new Vector2(Number(at[1]), Number(at[2])), new Vector2(Number(at[3]), Number(at[4])), 10);
+				Host.Run(0.5f);
 				break;
 			case "key":
 				Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));

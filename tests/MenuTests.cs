@@ -138,8 +138,13 @@ public class MenuTests {
 		Assert.Equal(1000000, (int)Profiles.Current.Money);
 		TestGame.Do("click Levels", "wait 1");
 		Assert.Contains("Title (label): 38. Showdown", TestGame.Screen());
-		TestGame.Do("click Level_52", "wait 1");
-		Assert.Equal("Level6", Host.LoadedScene);
+		// Level_10 lies below the list's bottom, where a tap misses it; two drags up start nothing
+		// and bring a row past the ninth level to the list's middle.
+		TestGame.Do("tap 512 48", "drag 512 200 512 600", "wait 1", "drag 512 200 512 600", "wait 1");
+		Assert.Equal("StartMenu", Host.LoadedScene);
+		TestGame.Do("tap 512 378", "wait 1");
+		Assert.Equal("Jumeirah", Levels.Current.Name);
+		Assert.Equal("Level2A", Host.LoadedScene);
 
 		TestGame.Start(true, data);
 		Assert.Contains("Profile Money (label): $ 1.000.000", TestGame.Screen());

@@ -95,6 +95,13 @@ public class OnlineTests {
 			Assert.Contains("Player (label): Bob", screen);
 			Assert.Equal(new[] { 0f, 40f }, Rows().Select(row => row.RelativePosition.y));
 			Assert.Equal(new[] { "Carol", "Bob" }, GameManager.instance.HighscoresManager.Highscores.Select(h => h.Name));
+
+			// Twenty rows of 40 in a list 560 high: a drag up brings the last ranks into it.
+			for (int i = 0; i < 18; i++) {
+				Seed(server, "Dave" + i, 100 + i);
+			}
+			TestGame.Do("click Back", "wait 1", "click Highscores", "wait 1", "drag 512 200 512 600", "wait 1");
+			Assert.Equal(240f, ((dfScrollPanel)dfGUIManager.FindControl("Highscore List")).ScrollPosition.y);
 		} finally {
 			server.Stop();
 		}

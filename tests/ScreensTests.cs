@@ -58,10 +58,13 @@ public class ScreensTests {
 		Assert.Equal("2. Regroup", dfGUIManager.FindControl("Shop Level").GetComponent<dfLabel>().Text);
 		Assert.Contains("Money (label): $ 300", TestGame.Screen());
 
-		TestGame.Do("click Building Life/Buy");
+		// The fifth row's Buy; the last row's once the list is dragged up.
+		TestGame.Do("tap 862 423");
 		Assert.Equal(200, (int)Profiles.Current.Money);
 		Assert.Equal(1, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.BuildingLife).Level);
 		Assert.Contains("Upgrade Level (label): 1/15", TestGame.Screen());
+		TestGame.Do("drag 512 200 512 600", "wait 1", "tap 862 123");
+		Assert.Equal(1, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.ExtraNuke).Level);
 
 		TestGame.Do("click Continue", "wait 1");
 		string screen = TestGame.Screen();

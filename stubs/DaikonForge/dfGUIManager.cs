@@ -51,15 +51,25 @@ public class dfGUIManager : MonoBehaviour {
 	}
 
 	// The front-most visible interactive control whose rectangle holds the screen point, or null:
-	// a control that takes no input is passed over, so the point reaches what lies under it.
+	// a control that takes no input is passed over, so the point reaches what lies under it, and so
+	// is one where a scroll panel it lies in clips it away.
 	public dfControl HitTest(Vector2 screenPosition) {
 		Vector2 gui = ScreenToGui(screenPosition);
 		foreach (dfControl control in FrontToBack(true)) {
-			if (control.IsInteractive && control.Contains(gui)) {
+			if (control.IsInteractive && control.Contains(gui) && !Clipped(control, gui)) {
 				return control;
 			}
 		}
 		return null;
+	}
+
+	private static bool Clipped(dfControl control, Vector2 gui) {
+		for (dfControl parent = control.Parent; parent != null; parent = parent.Parent) {
+			if (parent is dfScrollPanel && !parent.Contains(gui)) {
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public void AddControl(dfControl child) {

@@ -83,6 +83,15 @@ namespace UnityEngine {
 			Input.QueueTouch(TouchPhase.Ended, screenPoint);
 		}
 
+		// A touch that begins at one point, moves to the other over the frames and ends there.
+		public static void Drag(Vector2 from, Vector2 to, int frames) {
+			Input.QueueTouch(TouchPhase.Began, from);
+			for (int i = 1; i <= frames; i++) {
+				Input.QueueTouch(TouchPhase.Moved, Vector3.Lerp(from, to, (float)i / frames));
+			}
+			Input.QueueTouch(TouchPhase.Ended, to);
+		}
+
 		public static void PressKey(KeyCode key) {
 			Input.QueueKey(key);
 		}
