@@ -45,7 +45,9 @@ public class AdManager : MonoBehaviour
     }
     
     void Start() {
-        BaseServerSettings.Singleton.LoadedEvent       += ServerSettingsLoadedEventHandler;    
+        // A duplicate destroyed in Awake does not listen.
+        if (Singleton == this)
+            BaseServerSettings.Singleton.LoadedEvent       += ServerSettingsLoadedEventHandler;    
     }
 
     public void ShowOfferWall (System.Action offerWallCompleteAction)

@@ -9,6 +9,8 @@ public class AdNetworkChartboost : AdNetwork {
 	public string IosAppID;
 	public string IosAppSignature;
 	
+	private bool _showRequested;
+	
 	public override void InitNetwork() {
 		_enabled = true;
 		_adManager.Message += "\nCB: INIT";
@@ -31,6 +33,7 @@ public class AdNetworkChartboost : AdNetwork {
 		GoogleAnalytics.LogEvent("Request", "Interstitial", "Chartboost");
 		
 		_adManager.Message += "\nCB: SHOW INTER";
+		_showRequested = true;
 		Chartboost.showInterstitial(CBLocation.Default);
 		ReadyToShow = false;
 	}
@@ -52,11 +55,17 @@ public class AdNetworkChartboost : AdNetwork {
 
 		Invoke("PrepareInterstitial", 60);
 		
-		_adManager.OfferWallFinished();
+		// Only a failed show ends the offer wall; a failed background cache leaves another
+		// network's ad on screen.
+		if (_showRequested) {
+			_showRequested = false;
+			_adManager.OfferWallFinished();
+		}
 	}
 	
 	void didDismissInterstitial( CBLocation location) 
 	{
+		_showRequested = false;
 		_adManager.OfferWallFinished();
 	}
 	

@@ -43,8 +43,10 @@ public class BaseMenuSystem : MonoBehaviour {
   }
 
   public virtual void Start () {
-    // Assumes a DimBack child exists, because FrontDim is not null-checked here.
-    FrontDim.DoFadeFromBlack();
+    // Without a DimBack child there is nothing to fade.
+    if (FrontDim != null) {
+      FrontDim.DoFadeFromBlack();
+    }
   }
 
   /// <summary>

@@ -248,10 +248,10 @@ public class BasicBlimp : TargetObject
         transform.rotation = _startRotation;
 
         _floatOffset = Random.Range(0f, 3f);
-        // Multiplies the stored value, so reuse from the pool compounds: after three resets _amp
-        // can be as low as 0.4 * 0.8^3 = 0.2048.
-        _amp *= Random.Range(0.8f, 1f);
-        _speed *= Random.Range(0.8f, 1f);
+        // Drawn afresh from the base values on every reset, so reuse from the pool does not
+        // compound.
+        _amp = 0.4f * Random.Range(0.8f, 1f);
+        _speed = 1.2f * Random.Range(0.8f, 1f);
 
         _wobbleDuration = 0f;
         _wobbleTime = 0f;

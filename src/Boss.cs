@@ -63,9 +63,9 @@ public class Boss : TargetObject
     {
         get
         {
-            // Angry bosses fire one move sooner; with MovesPerShot 1 that means a volley after
-            // every move.
-            return _angry ? MovesPerShot - 1 : MovesPerShot;
+            // Angry bosses fire one move sooner, but at most once per move: with MovesPerShot 1
+            // that means a volley after every move.
+            return _angry ? Mathf.Max(MovesPerShot - 1, 1) : MovesPerShot;
         }
     }
 
@@ -119,6 +119,13 @@ public class Boss : TargetObject
         // MovePoints needs at least one entry; the boss starts by moving to the first point.
         _nextMoveTarget = MovePoints[0];
         _timeToNextMove = 0f;
+
+        // A boss taken from the pool again starts calm, full size and with no moves counted.
+        _fallTime = 0f;
+        transform.localScale = Vector3.one;
+        _moves = 0;
+        _movesAnger = 0;
+        SetAnger(false);
     }
 
     private int _fallDirection = 1;
@@ -221,11 +228,12 @@ public class Boss : TargetObject
 
     void SelectNextMovePoint()
     {
-        // Within a certain range and not going where we already were
+        // Within a certain range and not going where we already were; with no such point the boss
+        // stays where it is
         var validPoints = MovePoints.Select(go => new { go, distance = (go - transform.position).sqrMagnitude }).Where(a => a.distance < 22*22 && a.distance > 0 && a.go != _prevPosition).Select(a => a.go).ToList();
         
         _prevPosition = _nextMoveTarget;
-        _nextMoveTarget = validPoints[Random.Range(0, validPoints.Count)];
+        _nextMoveTarget = validPoints.Count > 0 ? validPoints[Random.Range(0, validPoints.Count)] : _nextMoveTarget;
 
         Thruster.transform.LookAt(_nextMoveTarget);
 
@@ -285,6 +293,9 @@ public class Boss : TargetObject
 
         // The aura is only stopped, not deactivated as the flames are.
         AuraAnger.Stop();
+
+        // A volley still queued is not fired from the wreck.
+        CancelInvoke("FireShot");
 
         Invoke("explodeSmall", 0.1f);
         Invoke("explodeSmall", 0.4f);

@@ -164,6 +164,8 @@ public class BossStage2 : BossStage
         var rocketObj = ObjectPool.NewObject(Missile, transform.position, transform.rotation);
         var rocket = rocketObj.GetComponent<BasicMissile>();
         rocket.SetTarget(targetPosition);
-        _missilesFired.Add(rocketObj);
+        // The pool hands out the same missiles again, so each is listed once.
+        if (!_missilesFired.Contains(rocketObj))
+            _missilesFired.Add(rocketObj);
     }
 }

@@ -43,6 +43,9 @@ public class BossStrafe : TargetObject
     protected override void DoPoolResetAndStart()
     {
         ShotRender.renderer.enabled = false;
+        // A boss taken from the pool again starts its fall afresh and at full size.
+        _fallTime = 0f;
+        transform.localScale = Vector3.one;
 
         _buildingsLeft = GameManager.instance.LevelManager.buildings.Slinq()
             .Where(b => b.transform.position.x <= 0f)

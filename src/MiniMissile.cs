@@ -46,7 +46,10 @@ public class MiniMissile : MonoBehaviour {
 	}
 
 	private void doDestroy() {
-		// The object is removed one second after the hit, not at once.
+		// The object is removed one second after the hit, not at once; until then it stays where it
+		// hit and hits nothing more.
+		collider.enabled = false;
+		enabled = false;
 		Destroy(gameObject, 1);
 	}
 }

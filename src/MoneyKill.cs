@@ -18,6 +18,10 @@ public class MoneyKill : State
 
 	void ShowMoneyTutorial()
 	{
+		// Another money blimp may have shown it meanwhile.
+		if (Profiles.Current.TutorialMoneyBlimp)
+			return;
+
 		// The Talk components are sorted by Order, because GetComponents gives no meaningful
 		// order.
 		List<Talk> list = Tutorial.GetComponents<Talk>().Slinq().OrderBy(t => t.Order).ToList();

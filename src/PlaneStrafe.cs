@@ -53,6 +53,7 @@ public class PlaneStrafe : TargetObject
 		_fallMod = Random.Range(0.8f, 1.2f);
 		_realDamage = Damage * (GameSettings.DifficultyRatio);
 		_strafeRunDmgMod = 1;
+		_fallTime = 0f;
 		PlaneMesh.transform.localScale = Vector3.one;
 		PlaneMesh.transform.LookAt(_rootTransform.position + _rootTransform.forward);
 		_offset = new Vector3(0, Random.Range(-2, 2), 0);

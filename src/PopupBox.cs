@@ -39,7 +39,7 @@ public class PopupBox : MonoBehaviour
     /// </summary>
     public static bool OnEscape()
     {
-        if (_instance.Showing)
+        if (_instance != null && _instance.Showing)
         {
             _instance.ClickCancel();
 

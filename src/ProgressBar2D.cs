@@ -254,7 +254,7 @@ public class ProgressBar2D : MonoBehaviour {
       // Full width of the sprite scale is 18, so a half-full bar scales to 9.
       var s = new Vector3(width * 18.0f, 1.5f, 1.0f);
       BarSprite.transform.localScale = s;
-      if (counterMax > 0) {
+      if (counterMax > 0 && _dfCounter != null) {
         if (_dfCounter.Text != string.Empty + _counter) {
           _dfCounter.Text = string.Empty + _counter;
         }
@@ -263,11 +263,15 @@ public class ProgressBar2D : MonoBehaviour {
       if (!Show) {
         BarSprite.enabled = false;
         BarBackSprite.enabled = false;
-        _dfCounter.Hide();
+        if (_dfCounter != null) {
+          _dfCounter.Hide();
+        }
       } else {
         BarSprite.enabled = true;
         BarBackSprite.enabled = true;
-        _dfCounter.Show();
+        if (_dfCounter != null) {
+          _dfCounter.Show();
+        }
       }
     }
   }

@@ -33,6 +33,7 @@ public class ScreenGrabber : MonoBehaviour {
       var bytes = tex.EncodeToPNG();
       // The file is written into the application's data folder.
       File.WriteAllBytes(Application.dataPath + "/RS_Screen_" + stamp + ".png", bytes);
+      Destroy(tex);
     }
   }
 

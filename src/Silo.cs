@@ -48,7 +48,7 @@ public class Silo : Targetable {
 		PowerUpEffect pow = GameManager.instance.getPowerUpIfActive(typeof(Reload));
 		
 		if ( pow != null){
-			mod = pow.effectValue;
+			mod *= pow.effectValue;
 		}
 		
 		PowerUpEffect slowMo = GameManager.instance.getPowerUpIfActive(typeof(SlowMo));

@@ -61,6 +61,8 @@ public class Targetable : MonoBehaviour
 	
 	void Explode(){
 		
+		if (_smoke != null && _smokeLevel != 0)
+			SmokeCount--;
 		Destroy(_smoke);
 		
 		if (!GameSettings.LowQuality){
@@ -106,7 +108,9 @@ public class Targetable : MonoBehaviour
 				}
 				else {
 					Destroy(_smoke);	
-					SmokeCount--;
+					// A smoke left to fade at level 0 was counted down already.
+					if (previousSmokeLevel != 0)
+						SmokeCount--;
 				}
 			}
 			

@@ -115,6 +115,21 @@ public class PlayTests {
 	}
 
 	[Fact]
+	public void AHealthBarWithAWorldSpriteShowsItOnlyWhenShown() {
+		NewGame();
+		ProgressBar2D bar = new GameObject("Sprite Bar").AddComponent<ProgressBar2D>();
+		bar.barColor = Sprites.Color.Red;
+		bar.maxValue = 1f;
+		bar.BarSprite = bar.gameObject.AddComponent<SpriteRenderer>();
+		bar.BarBackSprite = new GameObject("Sprite Bar Back").AddComponent<SpriteRenderer>();
+		TestGame.Do("wait 0.1");
+		Assert.False(bar.BarSprite.enabled);
+
+		bar.Show = true;
+		Assert.True(bar.BarSprite.enabled && bar.BarBackSprite.enabled);
+	}
+
+	[Fact]
 	public void MoneyPopupsAndTheMoneyLabelGoAwayOnTheirOwn() {
 		NewGame();
 		GameManager.instance.GameplayGUI.ShowPopupMoney(new Vector3(0f, 20f, 0f), 37, true);

@@ -14,4 +14,15 @@ public class StartTests {
 		Assert.Contains("New Game (label): New Game", TestGame.Screen());
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void AMenuSystemWithoutADimmerStartsAndFadesOutAtOnce() {
+		TestGame.Start();
+		BaseMenuSystem menu = new GameObject("Menu Without Dimmer").AddComponent<BaseMenuSystem>();
+		TestGame.Do("wait 0.1");
+
+		bool faded = false;
+		menu.DoFadeOut(() => faded = true);
+		Assert.True(faded);
+	}
 }

@@ -359,6 +359,10 @@ namespace UnityEngine {
 			_invokes.Add(new PendingInvoke { Target = target, Name = name, Time = Time.time + delay, Order = NextSerial() });
 		}
 
+		internal static void CancelInvoke(MonoBehaviour target, string name) {
+			_invokes.RemoveAll(i => ReferenceEquals(i.Target, target) && i.Name == name);
+		}
+
 		static void RunInvokes() {
 			var due = _invokes.Where(i => Time.time >= i.Time).OrderBy(i => i.Time).ThenBy(i => i.Order).ToList();
 			foreach (PendingInvoke i in due) {
