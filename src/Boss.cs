@@ -120,9 +120,9 @@ public class Boss : TargetObject
         _nextMoveTarget = MovePoints[0];
         _timeToNextMove = 0f;
 
-        // A boss taken from the pool again starts calm, full size and with no moves counted.
+        // A boss taken from the pool again (which restores its scale) starts calm, with no fall
+        // and no moves counted.
         _fallTime = 0f;
-        transform.localScale = Vector3.one;
         _moves = 0;
         _movesAnger = 0;
         SetAnger(false);

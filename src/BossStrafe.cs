@@ -43,9 +43,8 @@ public class BossStrafe : TargetObject
     protected override void DoPoolResetAndStart()
     {
         ShotRender.renderer.enabled = false;
-        // A boss taken from the pool again starts its fall afresh and at full size.
+        // A boss taken from the pool again (which restores its scale) starts its fall afresh.
         _fallTime = 0f;
-        transform.localScale = Vector3.one;
 
         _buildingsLeft = GameManager.instance.LevelManager.buildings.Slinq()
             .Where(b => b.transform.position.x <= 0f)
