@@ -27,7 +27,7 @@ public class BossStage2 : BossStage
     private float _forceFieldDownInterval;
     private float _forceFieldDowntime;
     private Vector3 _moveTarget;
-    private Vector3 _refVelocty;
+    private Vector3 _refVelocity;
 
     public override void DoStart()
     {
@@ -83,7 +83,7 @@ public class BossStage2 : BossStage
             // starts fresh.
             if ((_moveTarget - _rootTransform.position).sqrMagnitude > 1f)
             {
-                var pos = Vector3.SmoothDamp(_rootTransform.position, _moveTarget, ref _refVelocty,
+                var pos = Vector3.SmoothDamp(_rootTransform.position, _moveTarget, ref _refVelocity,
                     4f, float.PositiveInfinity, Time.deltaTime);
 
                 _rootTransform.position = pos;
@@ -91,7 +91,7 @@ public class BossStage2 : BossStage
             else
             {
                 _moveTarget.x *= -1f;
-                _refVelocty = Vector3.zero;
+                _refVelocity = Vector3.zero;
             }
 
             if (_missileInterval > 0f)

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class HomingMissile : BasicMissile
 {
 	private List<Vector3> _targets;
-	private Vector3 _refVelocty;
+	private Vector3 _refVelocity;
 
 	protected override void DoPoolInit()
 	{
@@ -36,7 +36,7 @@ public class HomingMissile : BasicMissile
 			speed *= 0.8f;
 			damage *= 2.5f;
 		}
-		_refVelocty = Vector3.zero;
+		_refVelocity = Vector3.zero;
 		List<Targetable> possibleTargets = PossibleTargets();
 		// If there are no targets the missile is removed at once, so _targets stays unset.
 		// DoUpdate needs DoDestroy to stop it from running.
@@ -76,7 +76,7 @@ public class HomingMissile : BasicMissile
 		{
 			// The last waypoint uses a 0.05 s smoothing time for a fast finish. Earlier ones use
 			// speed as the smoothing time, so a larger speed moves slower.
-			Vector3 pos = _targets.Count > 1 ? Vector3.SmoothDamp(rigidbody.position, _targets[0], ref _refVelocty, speed, Mathf.Infinity, Time.deltaTime) : Vector3.SmoothDamp(rigidbody.position, _targets[0], ref _refVelocty, .05f, Mathf.Infinity, Time.deltaTime);
+			Vector3 pos = _targets.Count > 1 ? Vector3.SmoothDamp(rigidbody.position, _targets[0], ref _refVelocity, speed, Mathf.Infinity, Time.deltaTime) : Vector3.SmoothDamp(rigidbody.position, _targets[0], ref _refVelocity, .05f, Mathf.Infinity, Time.deltaTime);
 			rigidbody.MovePosition(pos);
 			// A waypoint counts as reached within 1 unit (squared distance 1).
 			if ((_targets[0] - transform.position).sqrMagnitude > 1)

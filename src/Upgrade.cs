@@ -515,9 +515,9 @@ public class UpgradeRepair : Upgrade
     }
 }
 
-public class UpgradeBallons : Upgrade
+public class UpgradeBalloons : Upgrade
 {
-    public UpgradeBallons()
+    public UpgradeBalloons()
         : base()
     {
     }

@@ -41,7 +41,7 @@ public class Upgrades {
     _upgrades.Add(UpgradeType.NukeCapacity, new UpgradeNukeCapacity());
     _upgrades.Add(UpgradeType.Restock, new UpgradeRestock());
     _upgrades.Add(UpgradeType.ExtraNuke, new UpgradeExtraNuke());
-    _upgrades.Add(UpgradeType.Balloons, new UpgradeBallons());
+    _upgrades.Add(UpgradeType.Balloons, new UpgradeBalloons());
 
     // Links each upgrade to the upgrade it requires. The indexer throws if ReqType names a type
     // that was never added above.
