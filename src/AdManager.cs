@@ -61,7 +61,7 @@ public class AdManager : MonoBehaviour
 		    return;
 	    }
 
-        var networkInitialized = false;
+        var adShown = false;
 
         foreach (var network in _adNetworks)
         {
@@ -69,13 +69,13 @@ public class AdManager : MonoBehaviour
             if (network.enabled && network.Priority > 0 && network.ReadyToShow) { 
 
                 network.ShowInterstitial();
-                networkInitialized = true;
+                adShown = true;
                 break;
             }
         }
 
         // No networks ready... return
-        if(!networkInitialized)
+        if(!adShown)
         {
             // The completion action still runs when no ad is shown, so callers can always
             // continue.

@@ -123,7 +123,7 @@ public class BasicBlimp : TargetObject
     /// <summary>
     /// The fall rotation 2.
     /// </summary>
-    protected float _fallRotation2 = 0f;
+    protected float _fallRotationUp = 0f;
     /// <summary>
     /// The ramp of the rate of the fall.
     /// </summary>
@@ -197,7 +197,7 @@ public class BasicBlimp : TargetObject
             // has a horizontal offset to aim along.
             lookTarget.x = _targetPos.x != _rootTransform.position.x
                 ? _targetPos.x
-                : lookTarget.x = -100f;
+                : -100f;
 
             _rootTransform.LookAt(lookTarget);
         }
@@ -264,7 +264,7 @@ public class BasicBlimp : TargetObject
         _fallSpeed = Random.Range(5, 15);
         _fallTime = 0f;
         _fallRotation = 0f;
-        _fallRotation2 = 0f;
+        _fallRotationUp = 0f;
         _fallRamp = 0.5f;
         _fallRampVelocity = 0f;
         _fallExplosions = 0;
@@ -311,7 +311,7 @@ public class BasicBlimp : TargetObject
                 transform.RotateAround(_rootTransform.position, _rootTransform.forward, Time.deltaTime * _fallRotation);
                 // Both spins turn the child transform around the root, so the root's forward and
                 // up used for the fall path are left alone.
-                transform.RotateAround(_rootTransform.position, _rootTransform.up, Time.deltaTime * _fallRotation2);
+                transform.RotateAround(_rootTransform.position, _rootTransform.up, Time.deltaTime * _fallRotationUp);
             }
 
             // Only do explosions if we are a none bossy type and if we are in the right mood for it.
@@ -445,7 +445,7 @@ public class BasicBlimp : TargetObject
         _rootTransform.position += Vector3.forward * 20f;
         // Degrees per second for the two spins applied after the first second of the fall.
         _fallRotation = Random.Range(-15f, 15f);
-        _fallRotation2 = Random.Range(-15f, 15f);
+        _fallRotationUp = Random.Range(-15f, 15f);
 
         // Rotate the fall path towards the way its already facing to make a nice transition.
         _startFallDir = _rootTransform.forward;

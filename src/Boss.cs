@@ -55,7 +55,7 @@ public class Boss : TargetObject
 
     private bool _angry;
 
-    Vector3 _refVelocty;
+    Vector3 _refVelocity;
 
     private int _explosionAngleMod = 1;
 
@@ -178,7 +178,7 @@ public class Boss : TargetObject
 
                 // Smoothdamp is by far the slowest part of this script and the blimp too. I removed all blimps from the scene
                 // and the game ran a whole other 5-10 FPS.
-                Vector3 smoothPos = Vector3.SmoothDamp(transform.position, _nextMoveTarget, ref _refVelocty, 0.18f,
+                Vector3 smoothPos = Vector3.SmoothDamp(transform.position, _nextMoveTarget, ref _refVelocity, 0.18f,
                     Mathf.Infinity, Time.deltaTime);
 
                 transform.position = smoothPos;
@@ -230,7 +230,7 @@ public class Boss : TargetObject
     {
         // Within a certain range and not going where we already were; with no such point the boss
         // stays where it is
-        var validPoints = MovePoints.Select(go => new { go, distance = (go - transform.position).sqrMagnitude }).Where(a => a.distance < 22*22 && a.distance > 0 && a.go != _prevPosition).Select(a => a.go).ToList();
+        var validPoints = MovePoints.Select(point => new { point, distance = (point - transform.position).sqrMagnitude }).Where(a => a.distance < 22*22 && a.distance > 0 && a.point != _prevPosition).Select(a => a.point).ToList();
         
         _prevPosition = _nextMoveTarget;
         _nextMoveTarget = validPoints.Count > 0 ? validPoints[Random.Range(0, validPoints.Count)] : _nextMoveTarget;

@@ -49,7 +49,7 @@ public class BossBlimp : BasicBlimp
         _rootTransform.position += Vector3.forward * 20f;
 
         _fallRotation = Random.Range(-15f, 15f);
-        _fallRotation2 = Random.Range(-15f, 15f);
+        _fallRotationUp = Random.Range(-15f, 15f);
 
         _startFallDir = _rootTransform.forward;
         // Adding -2 on y to the unit forward vector makes the end of the fall point steeply down,

@@ -38,7 +38,7 @@ public class BossStage1 : BossStage
     private Reactor _fireReactor;
     private float _forcefieldTime;
     private Color _forcefieldColor = Color.white;
-    private float _forceFieldDisabled;
+    private float _forceFieldDowntimeLeft;
     private Vector3 _moveToHere = new Vector3(0, 24f, 0);
 
     public override void DoStart()
@@ -92,10 +92,10 @@ public class BossStage1 : BossStage
         }
 
         // The shield returns only while reactors remain; once all are gone it stays down.
-        if (_forceFieldDisabled > 0f && _reactorsAlive)
+        if (_forceFieldDowntimeLeft > 0f && _reactorsAlive)
         {
-            _forceFieldDisabled -= Time.deltaTime;
-            if (_forceFieldDisabled <= 0f)
+            _forceFieldDowntimeLeft -= Time.deltaTime;
+            if (_forceFieldDowntimeLeft <= 0f)
             {
                 ForceField.SetActive(true);
                 _forcefieldTime = 1f;
@@ -143,12 +143,12 @@ public class BossStage1 : BossStage
     public override void BeforeTakeDamage(ref float damage, Vector3 point)
     {
         // Below half cockpit health the downtime is cancelled and this hit is blocked.
-        if (_forceFieldDisabled > 0f && _cockpit.health < (_cockpit.HealthOriginal / 2f))
+        if (_forceFieldDowntimeLeft > 0f && _cockpit.health < (_cockpit.HealthOriginal / 2f))
         {
-            _forceFieldDisabled = 0f;
+            _forceFieldDowntimeLeft = 0f;
         }
 
-        if (_forceFieldDisabled <= 0f)
+        if (_forceFieldDowntimeLeft <= 0f)
         {
             ForceField.SetActive(true);
             _forcefieldTime = 0.5f;
@@ -192,7 +192,7 @@ public class BossStage1 : BossStage
             ForceField.SetActive(true);
             _forcefieldTime = 0.5f;
             _forcefieldColor = Color.red;
-            _forceFieldDisabled = ForceFieldDowntime;
+            _forceFieldDowntimeLeft = ForceFieldDowntime;
         }
 
         // Any live reactor keeps the stage going; otherwise the reactors die in sequence and the
@@ -213,14 +213,14 @@ public class BossStage1 : BossStage
 
     public void KillReactors()
     {
-        var itime = 1f;
+        var killDelay = 1f;
         AudioUtil.PlayClipAtPoint(ShutDownSound, Camera.main.transform.position, 1f);
 
         foreach (var reactor in _reactors)
         {
             // Staggers the reactor deaths 0.3 s apart, starting at 1 s.
-            reactor.DoKill(itime);
-            itime += 0.3f;
+            reactor.DoKill(killDelay);
+            killDelay += 0.3f;
         }
     }
 

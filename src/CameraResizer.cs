@@ -12,18 +12,18 @@ public class CameraResizer : MonoBehaviour
 	{
 		Camera oCamera = GetComponent<Camera>();
 		
-		Vector3 childPos = oCamera.transform.position;
-		childPos.y -= oCamera.orthographicSize;
+		Vector3 bottomEdge = oCamera.transform.position;
+		bottomEdge.y -= oCamera.orthographicSize;
 		
-		float verticalSize = _standardAspect / oCamera.aspect;
+		float sizeScale = _standardAspect / oCamera.aspect;
 		
-		oCamera.orthographicSize *= verticalSize;
+		oCamera.orthographicSize *= sizeScale;
 		
-		Vector3 parentPos = childPos;
-		parentPos.y += oCamera.orthographicSize;
-		oCamera.transform.position = parentPos;
+		Vector3 newPosition = bottomEdge;
+		newPosition.y += oCamera.orthographicSize;
+		oCamera.transform.position = newPosition;
 		
-		TopEdge = parentPos.y + oCamera.orthographicSize;
+		TopEdge = newPosition.y + oCamera.orthographicSize;
 		
 		HeightRatio = TopEdge/32f;
 	}

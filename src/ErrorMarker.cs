@@ -3,7 +3,7 @@ using UnityEngine;
 public class ErrorMarker : PoolObject
 {
 	public float duration;
-	private float _duration;
+	private float _elapsed;
 	
 	public override void PoolInit() 
 	{
@@ -13,13 +13,13 @@ public class ErrorMarker : PoolObject
 
 	public override void PoolResetAndStart()
 	{
-		_duration = 0;
+		_elapsed = 0;
 	}
 
 	public override void PoolUpdate()
 	{
-		_duration += Time.deltaTime;
-		if (_duration >= duration)
+		_elapsed += Time.deltaTime;
+		if (_elapsed >= duration)
 			SendBackToPool();
 	}	
 }

@@ -278,8 +278,8 @@ public class GameplayGUI : BaseMenuSystem
         {
             foreach (var obj in PopupSkillShotSprites)
             {
-                PopupTitleType points = obj.GetComponent<PoolPointsTitleObject>().Type;
-                _PopupSkillShotSprites.Add(points, obj);
+                PopupTitleType type = obj.GetComponent<PoolPointsTitleObject>().Type;
+                _PopupSkillShotSprites.Add(type, obj);
             }
         }
 
@@ -725,22 +725,22 @@ public class GameplayGUI : BaseMenuSystem
 
     dfControl AttachBar(GameObject barType, ProgressBar2D followObject, Vector3 offsetPos)
     {
-        dfControl healthBar = ((GameObject)Instantiate(barType)).GetComponent<dfControl>();
+        dfControl bar = ((GameObject)Instantiate(barType)).GetComponent<dfControl>();
         // The bar is added to the GUI manager before ScreenToGui is used, so GetManager returns
         // this manager.
-        GetComponent<dfGUIManager>().AddControl(healthBar);
+        GetComponent<dfGUIManager>().AddControl(bar);
 
         Vector3 pos = Camera.main.WorldToScreenPoint(followObject.transform.position + offsetPos);
-        pos = healthBar.GetManager().ScreenToGui(pos);
+        pos = bar.GetManager().ScreenToGui(pos);
         // The screen point is the bar's bottom centre, so the bar is shifted left by half its
         // width and up by its full height to sit above the followed object.
-        pos.x -= (healthBar.Width / 2);
-        pos.y -= healthBar.Height;
-        healthBar.RelativePosition = pos;
+        pos.x -= (bar.Width / 2);
+        pos.y -= bar.Height;
+        bar.RelativePosition = pos;
 
-        healthBar.SendToBack();
+        bar.SendToBack();
 
-        return healthBar;
+        return bar;
     }
 
     public void ShowBossHealth(float maxValue, float value)
@@ -806,11 +806,11 @@ public class GameplayGUI : BaseMenuSystem
         else
         {
             yield return new WaitForSeconds(delay);
-            var employee = ObjectPool.NewDFObject(GetComponent<dfGUIManager>(), PopupPoints);
+            var popup = ObjectPool.NewDFObject(GetComponent<dfGUIManager>(), PopupPoints);
             yield return new WaitForSeconds(0.9f - delay);
-            if (employee != null)
+            if (popup != null)
             {
-                dfLabel popupPts = employee.GetComponent<dfLabel>();
+                dfLabel popupPts = popup.GetComponent<dfLabel>();
                 // Values of 999 or less skip the format string, which would insert no separator
                 // anyway.
                 popupPts.Text = (points > 999 ? points.ToString("##,#", NumberFormat) : points.ToString());
@@ -819,7 +819,7 @@ public class GameplayGUI : BaseMenuSystem
                 pos.x -= (popupPts.Width / 2);
                 popupPts.RelativePosition = pos;
                 popupPts.Show();
-                employee.GetComponent<PoolDFObject>().Init();
+                popup.GetComponent<PoolDFObject>().Init();
             }
         }
     }
@@ -834,27 +834,27 @@ public class GameplayGUI : BaseMenuSystem
         else
         {
             // Values above 5000 that have no sprite use the big label prefab.
-            var employee = ObjectPool.NewDFObject(GetComponent<dfGUIManager>(), points > 5000 ? PopupPointsBig : PopupPoints);
-            if (employee != null)
+            var popup = ObjectPool.NewDFObject(GetComponent<dfGUIManager>(), points > 5000 ? PopupPointsBig : PopupPoints);
+            if (popup != null)
             {
-                dfLabel popupPts = employee.GetComponent<dfLabel>();
+                dfLabel popupPts = popup.GetComponent<dfLabel>();
                 popupPts.Text = (points > 999 ? points.ToString("##,#", NumberFormat) : points.ToString());
                 Vector3 pos = Camera.main.WorldToScreenPoint(point);
                 pos = popupPts.GetManager().ScreenToGui(pos);
                 pos.x -= (popupPts.Width / 2);
                 popupPts.RelativePosition = pos;
                 popupPts.Show();
-                employee.GetComponent<PoolDFObject>().Init();
+                popup.GetComponent<PoolDFObject>().Init();
             }
         }
     }
 
-    public void ShowSkillshot(Vector3 point, PopupTitleType text, int points)
+    public void ShowSkillshot(Vector3 point, PopupTitleType title, int points)
     {
         if (GameManager.Points && points > 0)
         {
             // Indexing throws if no skill-shot sprite was registered for this type.
-            GameObject pointsSprite = ObjectPool.NewObject(_PopupSkillShotSprites[text], point, Quaternion.identity);
+            GameObject pointsSprite = ObjectPool.NewObject(_PopupSkillShotSprites[title], point, Quaternion.identity);
             pointsSprite.GetComponent<PoolPointsTitleObject>().Init();
         }
     }

@@ -42,12 +42,12 @@ public class HighscoresScreen : MonoBehaviour {
 		Message.Hide();
 
 		foreach (HighScore h in manager.Highscores) {
-			GameObject o = (GameObject)Instantiate(HighscoreItem);
-			o.GetComponent<HighscoreItem>().Init(1, h.Marked, h.Rank, h.Score, h.Name, h.Stars);
-			dfPanel p = o.GetComponent<dfPanel>();
-			p.ZOrder = _zIndex++;
-			p.Width = HighscoresList.Width;
-			HighscoresList.AddControl(p);
+			GameObject item = (GameObject)Instantiate(HighscoreItem);
+			item.GetComponent<HighscoreItem>().Init(1, h.Marked, h.Rank, h.Score, h.Name, h.Stars);
+			dfPanel panel = item.GetComponent<dfPanel>();
+			panel.ZOrder = _zIndex++;
+			panel.Width = HighscoresList.Width;
+			HighscoresList.AddControl(panel);
 		}
 	}
 }

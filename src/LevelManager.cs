@@ -449,9 +449,9 @@ public class LevelManager : MonoBehaviour {
 				if(_balloons.Count <= index || _balloons[index] == null) {
 					// Balloons spawn below the screen at y -5 with random spread, then get a
 					// target height between 8 and 14.
-					Vector3 targetLine = new Vector3(pos + UnityEngine.Random.Range(-1f, 1f), -5, 3);
+					Vector3 spawnPosition = new Vector3(pos + UnityEngine.Random.Range(-1f, 1f), -5, 3);
 					Vector3 target = new Vector3(pos + UnityEngine.Random.Range(-2f, 2f), UnityEngine.Random.Range(8f, 14f), 0);
-					GameObject balloonObject = (GameObject)Instantiate(BarrageBalloon, targetLine, Quaternion.identity);
+					GameObject balloonObject = (GameObject)Instantiate(BarrageBalloon, spawnPosition, Quaternion.identity);
 					float scale = UnityEngine.Random.Range(0.8f, 1.2f);
 					balloonObject.transform.localScale = balloonObject.transform.localScale * scale;
 					BarrageBalloon balloon = balloonObject.GetComponentInChildren<BarrageBalloon>();

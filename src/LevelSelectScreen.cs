@@ -33,7 +33,7 @@ public class LevelSelectScreen : MonoBehaviour {
 		Level continueLevel = null;
 		Level lastLevel = null;
 
-		foreach (City city in levels.GetActiveCities(false, levels.CurrentDifficulty)) {
+		foreach (City city in levels.GetCities(false, levels.CurrentDifficulty)) {
 			rows.Add(new Level(city));
 			foreach (Level level in city.Levels) {
 				rows.Add(level);

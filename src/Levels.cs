@@ -110,7 +110,7 @@ public class Levels
         var key = profileID +"_L" + diff;
         var keyScores = profileID + "_S" + diff;
 
-        var hashes = Util.LoadString (key);
+        var levelSaveString = Util.LoadString (key);
         var savedScore = new SaveObject (Util.LoadString (keyScores));
         Level lastLevel = null;
 
@@ -120,7 +120,7 @@ public class Levels
         }
 
         foreach (var l in _levels[diff]) {
-            l.Load (hashes, savedScore);
+            l.Load (levelSaveString, savedScore);
             // A level is playable when it is first or the level before it is completed, so
             // progress unlocks strictly in order.
             l.Active = lastLevel == null || lastLevel.Completed;
@@ -133,7 +133,7 @@ public class Levels
         var key = _currentProfile.Id +"_L" + CurrentDifficulty;
         var keyScores = _currentProfile.Id + "_S" + CurrentDifficulty;
 
-        string hashes = string.Empty;
+        string levelSaveString = string.Empty;
         SaveObject hiScores = new SaveObject ();
         // Stops at the first uncompleted level, so only the unbroken completed prefix is saved;
         // one star digit is appended per level, in order.
@@ -141,14 +141,14 @@ public class Levels
             if (!l.Completed) {
                 break;
             } else {
-                hashes += l.Stars;
+                levelSaveString += l.Stars;
                 // Score keys are the level index as text, matching the Index assigned in
                 // AddCities.
                 hiScores.SetInt (string.Empty + l.Index, l.HighScore);
             }
         }
 
-        Util.SaveString (key, hashes);
+        Util.SaveString (key, levelSaveString);
         Util.SaveString (keyScores, hiScores.ToString ());
 
         CurrentProfile.Save ();
@@ -157,9 +157,9 @@ public class Levels
     }
 
     /// <summary>
-    /// Returns every city of the difficulty, sorted by Order; it does not filter by Active.
+    /// Returns every city of the difficulty, sorted by Order.
     /// </summary>
-    public List<City> GetActiveCities (bool reverse, Difficulty diff)
+    public List<City> GetCities (bool reverse, Difficulty diff)
     {
         return reverse ? 
             _cities [diff].Slinq ().OrderByDescending (c => c.Order).ToList ():

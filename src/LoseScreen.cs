@@ -171,19 +171,16 @@ public class LoseScreen : MonoBehaviour
         }
         else
         {
-            string lines = "";
             int sortOrder = 0;
             foreach (HighScore h in GameManager.instance.HighscoresManager.HighScoresPivot)
             {
-                lines += h.Rank + " " + h.Score + " " + h.Name + " " + h.Stars + " " + h.Marked + "\n";
-
-                GameObject o = (GameObject)Instantiate(HighscoreItem);
-                o.GetComponent<HighscoreItem>().Init(2, h.Marked, h.Rank, h.Score, h.Name, h.Stars);
-                dfPanel p = o.GetComponent<dfPanel>();
+                GameObject item = (GameObject)Instantiate(HighscoreItem);
+                item.GetComponent<HighscoreItem>().Init(2, h.Marked, h.Rank, h.Score, h.Name, h.Stars);
+                dfPanel panel = item.GetComponent<dfPanel>();
                 // ZOrder follows iteration order, so rows keep the order of HighScoresPivot.
-                p.ZOrder = sortOrder++;
-                p.Width = FinalHighScores.Width;
-                FinalHighScores.AddControl(p);
+                panel.ZOrder = sortOrder++;
+                panel.Width = FinalHighScores.Width;
+                FinalHighScores.AddControl(panel);
             }
         }
     }

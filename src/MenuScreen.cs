@@ -107,21 +107,21 @@ public class MenuScreen : MonoBehaviour
 
         // Bindings name their handlers by string. These names must match TweenHideCompleted and
         // TweenShowCompleted below.
-        dfEventBinding binder1 = gameObject.AddComponent<dfEventBinding>();
-        binder1.DataSource = new dfComponentMemberInfo { Component = tweenToParent, MemberName = "TweenCompleted" };
-        binder1.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenHideCompleted" };
+        dfEventBinding toParentBinding = gameObject.AddComponent<dfEventBinding>();
+        toParentBinding.DataSource = new dfComponentMemberInfo { Component = tweenToParent, MemberName = "TweenCompleted" };
+        toParentBinding.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenHideCompleted" };
 
-        dfEventBinding binder2 = gameObject.AddComponent<dfEventBinding>();
-        binder2.DataSource = new dfComponentMemberInfo { Component = tweenToChild, MemberName = "TweenCompleted" };
-        binder2.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenHideCompleted" };
+        dfEventBinding toChildBinding = gameObject.AddComponent<dfEventBinding>();
+        toChildBinding.DataSource = new dfComponentMemberInfo { Component = tweenToChild, MemberName = "TweenCompleted" };
+        toChildBinding.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenHideCompleted" };
 
-        dfEventBinding binder3 = gameObject.AddComponent<dfEventBinding>();
-        binder3.DataSource = new dfComponentMemberInfo { Component = tweenFromParent, MemberName = "TweenCompleted" };
-        binder3.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenShowCompleted" };
+        dfEventBinding fromParentBinding = gameObject.AddComponent<dfEventBinding>();
+        fromParentBinding.DataSource = new dfComponentMemberInfo { Component = tweenFromParent, MemberName = "TweenCompleted" };
+        fromParentBinding.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenShowCompleted" };
 
-        dfEventBinding binder4 = gameObject.AddComponent<dfEventBinding>();
-        binder4.DataSource = new dfComponentMemberInfo { Component = tweenFromChild, MemberName = "TweenCompleted" };
-        binder4.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenShowCompleted" };
+        dfEventBinding fromChildBinding = gameObject.AddComponent<dfEventBinding>();
+        fromChildBinding.DataSource = new dfComponentMemberInfo { Component = tweenFromChild, MemberName = "TweenCompleted" };
+        fromChildBinding.DataTarget = new dfComponentMemberInfo { Component = this.GetComponent<MenuScreen>(), MemberName = "TweenShowCompleted" };
     }
 
     public void showFromParent()

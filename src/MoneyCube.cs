@@ -12,7 +12,7 @@ public class MoneyCube : PoolObject
 	private float LifetimeOriginal;
 
 	private int _money;
-	private Vector3 _target;
+	private Vector3 _direction;
 	private float _ramp;
 	private float _up;
 	private float _up2;
@@ -26,7 +26,7 @@ public class MoneyCube : PoolObject
 	public void init(Vector3 direction, int money)
 	{
 		// Horizontal drift is only the sign of direction.x, with magnitude 0.5.
-		_target = new Vector3(direction.x < 0 ? -0.5f : 0.5f, 0, 0);
+		_direction = new Vector3(direction.x < 0 ? -0.5f : 0.5f, 0, 0);
 		_money = money;
 	}
 
@@ -72,9 +72,9 @@ public class MoneyCube : PoolObject
 				_up = Mathf.SmoothStep(_up, 0, delta);
 				_up2 = Mathf.SmoothStep(_up2, 0, delta / 1.5f - (.15f));
 				_ramp = Mathf.SmoothStep(_ramp, 0, delta / 2);
-				Vector3 pos1 = new Vector3(0, (_up + _up2) * Time.deltaTime, 0);
+				Vector3 rise = new Vector3(0, (_up + _up2) * Time.deltaTime, 0);
 				Vector3 pos = transform.position;
-				pos += _target * _ramp * Time.deltaTime + pos1;
+				pos += _direction * _ramp * Time.deltaTime + rise;
 				// Keeps the cube within x = +-29.
 				pos.x = Mathf.Clamp(pos.x, -29, 29);
 				transform.position = pos;

@@ -35,7 +35,7 @@ public class PlaneStrafe : TargetObject
 
 	protected Quaternion _startRotation;
 	protected Quaternion _hitRotation;
-	protected Quaternion _hitRotation2;
+	protected Quaternion _hitCounterRotation;
 	private bool _shotFired;
 	private float _shakeTime;
 
@@ -86,18 +86,17 @@ public class PlaneStrafe : TargetObject
 			}
 			else
 			{
-				float startMove = Mathf.Abs(_rootTransform.position.x - _strafeSide * 5) / 35;
 				float speed = MoveSpeed;
 				Vector3 look = _rootTransform.position;
 				look.x -= 40 * _strafeSide;
 				look.y = _targetPos.y;
 				look.z = -50;
 				float dist = Mathf.Abs(_targetPos.x - _rootTransform.position.x);
-				float dist2 = 50 - dist;
+				float distFromLowPoint = 50 - dist;
 				// The target height follows a parabola in the remaining horizontal distance,
 				// giving a dive then a climb. At distance 50 the height is -10. At distance 0 it
 				// is 215 (times HeightRatio).
-				_targetPos.y = ((dist2 * dist2 * 0.09f) - 10) * CameraResizer.HeightRatio;
+				_targetPos.y = ((distFromLowPoint * distFromLowPoint * 0.09f) - 10) * CameraResizer.HeightRatio;
 				// Fires once per run, when the plane comes within 45 units horizontally of its
 				// target x.
 				if (!_shotFired && dist < 45)
@@ -109,11 +108,11 @@ public class PlaneStrafe : TargetObject
 				{
 					if (_shakeTime >= 0.5f)
 					{
-						PlaneMesh.transform.localRotation = Quaternion.Lerp(_hitRotation2, _hitRotation, (_shakeTime - 0.5f) / 0.5f);
+						PlaneMesh.transform.localRotation = Quaternion.Lerp(_hitCounterRotation, _hitRotation, (_shakeTime - 0.5f) / 0.5f);
 					}
 					else
 					{
-						PlaneMesh.transform.localRotation = Quaternion.Lerp(_startRotation, _hitRotation2, (_shakeTime) / 0.5f);
+						PlaneMesh.transform.localRotation = Quaternion.Lerp(_startRotation, _hitCounterRotation, (_shakeTime) / 0.5f);
 					}
 					_shakeTime -= Time.deltaTime;
 				}
@@ -171,19 +170,19 @@ public class PlaneStrafe : TargetObject
 	{
 		yield return new WaitForSeconds(0f);
 		// Drops destroyed buildings before picking one at random.
-		_buildings = _buildings.Slinq().Where(b1 => b1 != null).ToList().ToArray();
-		Targetable z = _buildings.Length > 0 ? _buildings[Random.Range(0, _buildings.Length)] : null;
+		_buildings = _buildings.Slinq().Where(b => b != null).ToList().ToArray();
+		Targetable target = _buildings.Length > 0 ? _buildings[Random.Range(0, _buildings.Length)] : null;
 
 		AudioUtil.PlayClipAtPoint(ShotSound, Camera.main.transform.position, 0.5f);
 		// Five hits about 0.09 s apart. The volley stops drawing once the plane is destroyed.
 		for (int i = 0; i < 5; i++)
 		{
-			if (!_destroyed && z != null)
+			if (!_destroyed && target != null)
 			{
 				ShotRender.renderer.enabled = true;
 				ShotRender.SetPosition(0, transform.position);
-				ShotRender.SetPosition(1, z.transform.position);
-				z.takeDamage(_realDamage * _strafeRunDmgMod);
+				ShotRender.SetPosition(1, target.transform.position);
+				target.takeDamage(_realDamage * _strafeRunDmgMod);
 				yield return new WaitForSeconds(0.05f);
 				ShotRender.renderer.enabled = false;
 				yield return new WaitForSeconds(0.04f);
@@ -198,7 +197,7 @@ public class PlaneStrafe : TargetObject
 			DamageSmoke.Play();
 		}
 		_hitRotation = Quaternion.AngleAxis(Random.Range(-45, -20), Vector3.forward);
-		_hitRotation2 = Quaternion.AngleAxis(Random.Range(45, 20), Vector3.forward);
+		_hitCounterRotation = Quaternion.AngleAxis(Random.Range(45, 20), Vector3.forward);
 		_shakeTime = 1;
 	}
 

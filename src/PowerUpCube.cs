@@ -18,7 +18,7 @@ public class PowerUpCube : TargetObject
 
 	private PowerUpManager _powerUpManager;
 	private PowerUpEffect _powerUpEffect;
-	private Vector3 _target;
+	private Vector3 _direction;
 	private float _ramp;
 	private float _up;
 	private float _up2;
@@ -36,7 +36,7 @@ public class PowerUpCube : TargetObject
 			transform.position = pos;
 		}
 
-		_target = new Vector3(direction.x < 0 ? -1 : 1, 0, 0);
+		_direction = new Vector3(direction.x < 0 ? -1 : 1, 0, 0);
 	}
 
 	protected override void DoPoolInit()
@@ -77,9 +77,9 @@ public class PowerUpCube : TargetObject
 				_up2 = Mathf.SmoothStep(_up2, 0, delta - (.15f));
 				_ramp = Mathf.SmoothStep(_ramp, 0, delta / 2);
 				
-				Vector3 pos1 = new Vector3(0, (_up + _up2) * Time.deltaTime, 0);
+				Vector3 rise = new Vector3(0, (_up + _up2) * Time.deltaTime, 0);
 				Vector3 pos = transform.position;
-				pos += _target * _ramp * Time.deltaTime + pos1;
+				pos += _direction * _ramp * Time.deltaTime + rise;
 				pos.x = Mathf.Clamp(pos.x, -29, 29);
 				rigidbody.MovePosition(pos);
 			}

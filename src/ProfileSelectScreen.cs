@@ -32,10 +32,10 @@ public class ProfileSelectScreen : MonoBehaviour {
             l.ZOrder = zIndex++;
             ProfilesList.AddControl(l);
 
-            MenuItemProfile profile = l.GetComponent<MenuItemProfile>();
-            profile.Init(p.Value);
+            MenuItemProfile item = l.GetComponent<MenuItemProfile>();
+            item.Init(p.Value);
             // Menu is set after Init because MenuItemProfile needs it only on click.
-            profile.Menu = MenuSystem;
+            item.Menu = MenuSystem;
         }
     }
 }

@@ -217,10 +217,10 @@ public class ProgressBar2D : MonoBehaviour {
 
   public void Maintain() {
     // Fill fraction from 0 to 1. If maxValue is 0 this divides by zero.
-    float width = (_value / maxValue);
+    float fill = (_value / maxValue);
 
     if (_dfProgressBar != null) {
-      _dfProgressBar.Value = width;
+      _dfProgressBar.Value = fill;
 
       if (!Show) {
         if (_dfProgressBar.IsVisible) {
@@ -252,7 +252,7 @@ public class ProgressBar2D : MonoBehaviour {
     }
     if (BarSprite != null) {
       // Full width of the sprite scale is 18, so a half-full bar scales to 9.
-      var s = new Vector3(width * 18.0f, 1.5f, 1.0f);
+      var s = new Vector3(fill * 18.0f, 1.5f, 1.0f);
       BarSprite.transform.localScale = s;
       if (counterMax > 0 && _dfCounter != null) {
         if (_dfCounter.Text != string.Empty + _counter) {

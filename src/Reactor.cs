@@ -234,16 +234,16 @@ public class Reactor : TargetObject
 
 	IEnumerable FinalExplode()
 	{
-		Vector3 pos1 = _parentTransform.position + (Vector3.down * 2);
+		Vector3 explosionOrigin = _parentTransform.position + (Vector3.down * 2);
 		// The explosions are placed at a fixed depth of z = 5, whatever the reactor's depth is.
-		pos1.z = 5;
+		explosionOrigin.z = 5;
 
 		AudioUtil.PlayClipAtPoint(FallExplosionSound, Camera.main.transform.position, 1);
-		ObjectPool.NewObject(FallExplosion, pos1 + (Vector3.down * 3), Quaternion.identity);
+		ObjectPool.NewObject(FallExplosion, explosionOrigin + (Vector3.down * 3), Quaternion.identity);
 		yield return new WaitForSeconds(0.2f);
-		ObjectPool.NewObject(FallExplosion, pos1 + Vector3.down + Vector3.left, Quaternion.identity);
+		ObjectPool.NewObject(FallExplosion, explosionOrigin + Vector3.down + Vector3.left, Quaternion.identity);
 		yield return new WaitForSeconds(0.2f);
-		ObjectPool.NewObject(FallExplosion, pos1 + Vector3.up, Quaternion.identity);
+		ObjectPool.NewObject(FallExplosion, explosionOrigin + Vector3.up, Quaternion.identity);
 		yield return new WaitForSeconds(1.0f);
 		// Destroys the parent, which removes this reactor as well.
 		Destroy(transform.parent.gameObject);

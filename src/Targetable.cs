@@ -30,9 +30,9 @@ public class Targetable : MonoBehaviour
 		health.value 	= health.maxValue;
 	}
 	
-	public void repair(float damage) {
+	public void repair(float fraction) {
 		
-		health.value = Mathf.Clamp(health.value + health.maxValue * damage, 0f, health.maxValue);
+		health.value = Mathf.Clamp(health.value + health.maxValue * fraction, 0f, health.maxValue);
 		
 		setSmoke();
 	}

@@ -32,9 +32,9 @@ public class TextboxName : MonoBehaviour {
         // Strips everything but ASCII letters and digits on each change, so "Al ice!" becomes
         // "Alice". Length is checked after stripping.
         Regex      rgx = new Regex("[^a-zA-Z0-9]+");
-        string     tt = _textbox.Text;
-        tt = rgx.Replace(tt, string.Empty);
-        _textbox.Text = tt;
+        string     text = _textbox.Text;
+        text = rgx.Replace(text, string.Empty);
+        _textbox.Text = text;
 
         bool        linkEnabled = false;
         // Submit is clickable only when the length is within MinLength and MaxLength inclusive.

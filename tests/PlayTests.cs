@@ -22,7 +22,7 @@ public class PlayTests {
 	/// once they are on screen. Returns the enemy classes met.
 	/// </summary>
 	internal static HashSet<string> Play(int order, Func<TargetObject, bool> shoot, Func<bool> until = null) {
-		Levels.Current = GameManager.instance.Levels.GetActiveCities(false, Profiles.Current.CurrentDifficulty)[0].Levels[order];
+		Levels.Current = GameManager.instance.Levels.GetCities(false, Profiles.Current.CurrentDifficulty)[0].Levels[order];
 		GameManager.instance.StartPlaying();
 		TestGame.Do("wait 0.1");
 		return Play(shoot, until);
@@ -107,7 +107,7 @@ public class PlayTests {
 			TestGame.Do("tap 100 600");
 		}
 		Assert.True(marker());
-		Assert.Equal(taps - 1, (int)Levels.Current.Stats.MissilesFired);
+		Assert.Equal(taps - 1, Levels.Current.Stats.MissilesFired);
 		Assert.Equal("0 0 0", counters());
 
 		TestGame.Do("wait 4");
