@@ -56,9 +56,7 @@ public class BackgroundManager : MonoBehaviour {
 	{
 		var cameras = FindObjectsOfType<Camera>().Slinq().OrderBy( (c)=>c.depth ).ToList();
 
-		var cameraList = string.Empty;
 		foreach (var cam in cameras) {
-			cameraList += cam.name + " " + cam.depth + "\n";
 			cam.enabled = false;
 		}
 

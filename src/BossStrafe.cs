@@ -76,8 +76,6 @@ public class BossStrafe : TargetObject
             }
             else
             {
-                // Computed but unused here; the pass is ended by the x check below instead.
-                var percentComplete = Mathf.Abs(_rootTransform.position.x - (_strafeSide * 5)) / 35f;
                 var speed = MoveSpeed;
 
                 // The boss faces a point 40 units behind its travel direction and at z = -50.

@@ -167,8 +167,6 @@ public class Level {
 		Stars = Index < levelSaveString.Length ? Convert.ToInt32(levelSaveString.Substring(Index, 1)) : -1;
 
 		HighScore = levelScores.GetInt("" + Index, 0);
-		if (Index < levelSaveString.Length) {
-		}
 
 		Completed = Stars >= 0;
 	}

@@ -56,11 +56,9 @@ public class Profiles
         _profiles = new Dictionary<int, Profile>();
 
         string pfs = PlayerPrefs.GetString("pfs");
-        string pfsDebug = "LoadProfiles(): " + pfs;
         if (pfs != string.Empty)
         {
             int cpf = PlayerPrefs.GetInt("cpf");
-            pfsDebug += "\nCurrent: " + cpf;
             string[] parts = pfs.Split(new char[] { ';' } );
             Profile currentProfile = null;
             foreach (string p in parts)

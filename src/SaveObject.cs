@@ -77,7 +77,7 @@ public class SaveObject
 	
 	public void SetInt(string key, int value)
 	{
-		_properties[key] = (string)(ObscuredString)string.Empty + value;
+		_properties[key] = string.Empty + value;
 	}
 	
 	public void SetBool(string key, bool value)

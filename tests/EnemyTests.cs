@@ -68,7 +68,7 @@ public class EnemyTests {
 		NewGame();
 		PlayTests.Play(0, t => !(t is MegaMissile));
 		Assert.True(GameManager.instance.GameplayGUI.LosePanel.IsVisible);
-		Assert.Equal(1, (int)Levels.Current.Stats.StageReached);
+		Assert.Equal(1, Levels.Current.Stats.StageReached);
 		Assert.Contains(GameManager.instance.LevelManager.silos, s => s.health.value > 0f);
 	}
 

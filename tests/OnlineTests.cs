@@ -73,7 +73,7 @@ public class OnlineTests {
 			Assert.Equal(new[] { 0f, 30f }, Rows().Select(row => row.RelativePosition.y));
 			HighScore mine = GameManager.instance.HighscoresManager.HighScoresPivot.Single(h => h.Marked);
 			Assert.Equal(("Alice", 2, 800), (mine.Name, mine.Rank, mine.Score));
-			Assert.Equal("Alice", (string)Profiles.Current.Name);
+			Assert.Equal("Alice", Profiles.Current.Name);
 			Assert.NotEqual("", (string)Profiles.Current.ServerID);
 		} finally {
 			server.Stop();

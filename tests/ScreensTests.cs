@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop, win and lose screens, pause and the challenge (jobs 7 to 11), played from the menu.
+/// The shop, win and lose screens, pause and the challenge, played from the menu.
 /// </summary>
 public class ScreensTests {
 
@@ -61,10 +61,10 @@ public class ScreensTests {
 		// The fifth row's Buy; the last row's once the list is dragged up.
 		TestGame.Do("tap 862 423");
 		Assert.Equal(200, (int)Profiles.Current.Money);
-		Assert.Equal(1, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.BuildingLife).Level);
+		Assert.Equal(1, Profiles.Current.Upgrades.GetUpgrade(UpgradeType.BuildingLife).Level);
 		Assert.Contains("Upgrade Level (label): 1/15", TestGame.Screen());
 		TestGame.Do("drag 512 200 512 600", "wait 1", "tap 862 123");
-		Assert.Equal(1, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.ExtraNuke).Level);
+		Assert.Equal(1, Profiles.Current.Upgrades.GetUpgrade(UpgradeType.ExtraNuke).Level);
 
 		TestGame.Do("click Continue", "wait 1");
 		string screen = TestGame.Screen();
@@ -84,8 +84,8 @@ public class ScreensTests {
 		Assert.Contains("Popup Title (label): Not enough money", TestGame.Screen());
 		TestGame.Do("click OK", "click Launcher Capacity/Buy");
 		Assert.Equal(50, (int)Profiles.Current.Money);
-		Assert.Equal(0, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.MissileSpeed).Level);
-		Assert.Equal(0, (int)Profiles.Current.Upgrades.GetUpgrade(UpgradeType.SiloCapacity).Level);
+		Assert.Equal(0, Profiles.Current.Upgrades.GetUpgrade(UpgradeType.MissileSpeed).Level);
+		Assert.Equal(0, Profiles.Current.Upgrades.GetUpgrade(UpgradeType.SiloCapacity).Level);
 	}
 
 	[Fact]
