@@ -37,7 +37,7 @@ public class GamePlayInGame : MonoBehaviour
             }
         }
 
-        // If no buttons were found, y is still 0.
+        // With no available button, the buff list takes the side buttons' y.
         if (i == 0)
         {
             Vector3 vec = BuffList.RelativePosition;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 
 /// <summary>
-/// Locked mode to manager.
+/// Star totals that unlock each mode.
 /// </summary>
 public class UnlockManager {
     Dictionary<Unlocks, int> _unlocks;

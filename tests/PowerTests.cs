@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5: nukes, power-ups and their buff rows, the activated powers, barrage balloons, the money
+/// Nukes, power-ups and their buff rows, the activated powers, barrage balloons, the money
 /// blimp and the talks.
 /// </summary>
 public class PowerTests {

@@ -390,7 +390,7 @@ namespace UnityEngine {
 			_random = new System.Random(seed);
 		}
 
-		// Both ends included.
+		// A value from min up to max.
 		public static float Range(float min, float max) {
 			return min + (float)_random.NextDouble() * (max - min);
 		}
