@@ -76,7 +76,7 @@ public class AdNetworkAdMob : AdNetwork {
 	}
 	
 	public override void UpdateFromSettings(){
-		Priority = BaseServerSettings.GetInt("ADMOB");
+		Priority = BaseServerSettings.GetInt(ServerSettings.ADMOB);
 		_adManager.Message += "\nAM: SETTING UPDATE "+Priority;
 	}
 }

@@ -46,7 +46,7 @@ public class AdNetworkChartboost : AdNetwork {
 	}
 	
 	public override void UpdateFromSettings(){
-		Priority = BaseServerSettings.GetInt("CHARTBOOST");
+		Priority = BaseServerSettings.GetInt(ServerSettings.CHARTBOOST);
 	}
 	
 	void didFailToLoadInterstitial( CBLocation location, CBImpressionError error) 
