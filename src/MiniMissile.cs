@@ -42,14 +42,14 @@ public class MiniMissile : MonoBehaviour {
 		}
 		
 		t.takeDamage(damage);
+		// A mini that has hit a target stays where it hit and hits nothing more.
+		collider.enabled = false;
+		enabled = false;
 		doDestroy();
 	}
 
 	private void doDestroy() {
-		// The object is removed one second after the hit, not at once; until then it stays where it
-		// hit and hits nothing more.
-		collider.enabled = false;
-		enabled = false;
+		// The object is removed one second after the hit, not at once.
 		Destroy(gameObject, 1);
 	}
 }

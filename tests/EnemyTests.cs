@@ -51,6 +51,14 @@ public class EnemyTests {
 		TestGame.Do("wait 2");
 		Assert.Equal(firstHealth - 5f, first.health.value);
 		Assert.Equal(secondHealth, second.health.value);
+
+		// A mini aimed at a silo from where the launcher starts them, behind the tap wall over the top edge, goes through the wall to the silo.
+		Silo silo = GameManager.instance.LevelManager.silos[1];
+		float siloHealth = silo.health.value;
+		mini = ObjectPool.NewObject(prefab, new Vector3(silo.transform.position.x + 10f, 38f, 10f), Quaternion.identity);
+		mini.GetComponent<MiniMissile>().Init(silo.transform.position);
+		PlayTests.Play(t => true, () => silo.health.value < siloHealth);
+		Assert.Equal(siloHealth - 5f, silo.health.value);
 	}
 
 	[Fact]
